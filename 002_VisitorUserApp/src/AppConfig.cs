@@ -1,0 +1,17 @@
+using VisitorUserApp.Abstractions.Core;
+
+namespace VisitorUserApp
+{
+    /// <summary>
+    /// Server and storage addresses handed to services through IAppConfig; these values repeat
+    /// those in Constants, so both must change together.
+    /// </summary>
+    class AppConfig : IAppConfig
+    {
+        public string ApiBaseUrl => "https://visitorapi.example/";
+
+        public int ApiPort => 443;
+
+        public string StorageAccUrl => "https://visitorstorage.example/";
+    }
+}

@@ -1,0 +1,28 @@
+using Com.OneSignal.Abstractions;
+using FreshMvvm;
+using Newtonsoft.Json;
+using System.Net.Http;
+using VisitorUserApp.Model;
+using VisitorUserApp.PopUp;
+using VisitorUserApp.Translation;
+using VisitorUserApp.Utility;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace VisitorUserApp.Page.Booking
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RetailBookingHistoryPage : ContentPage
+    {
+        /// <summary>
+        /// Sets no binding context; the XAML's bindings, such as Appointments and BackCommand, need
+        /// one assigned elsewhere.
+        /// </summary>
+        public RetailBookingHistoryPage()
+        {
+            InitializeComponent();
+        }
+    }
+    
+}

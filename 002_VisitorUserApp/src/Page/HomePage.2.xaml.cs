@@ -1,0 +1,23 @@
+using FFImageLoading.Forms;
+using Microsoft.AppCenter.Crashes;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Plugin.Media;
+using Rg.Plugins.Popup.Extensions;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Essentials.Permissions;
+using Lottie.Forms;
+
+namespace VisitorUserApp.Page
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HomePage : ContentPage
+    {
+
+    
+    }
+}

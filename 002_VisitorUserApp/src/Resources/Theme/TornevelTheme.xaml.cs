@@ -1,0 +1,16 @@
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace VisitorUserApp.Resources.Theme
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TornevelTheme : ResourceDictionary
+    {
+        public TornevelTheme()
+        {
+            // Loads the XAML keys; without this call the dictionary stays empty.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace VisitorUserApp.ViewModel.Event
+{
+    /// <summary>
+    /// Unregisterd is zero, so the default means not registered.
+    /// </summary>
+    public enum RegistrationStatus
+    {
+        Unregisterd = 0,
+        Registered = 1,
+        OnWaitingList = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace VisitorUserApp.ViewModel
+{
+    /// <summary>
+    /// Implicit values from zero; append only.
+    /// </summary>
+    public enum HomeDataType
+    {
+        Appointment,
+        Event
+    }
+}

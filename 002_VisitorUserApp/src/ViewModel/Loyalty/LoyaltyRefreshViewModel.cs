@@ -1,0 +1,17 @@
+using VisitorUserApp.DTO.Loyalty;
+using VisitorUserApp.Svc.Config;
+
+namespace VisitorUserApp.ViewModel.Loyalty
+{
+    /// <summary>
+    /// Flag for whether the wallet should be refreshed.
+    /// </summary>
+    public class LoyaltyRefreshViewModel
+    {
+        public bool WalletRefresh { get; set; }
+
+        public LoyaltyRefreshViewModel()
+        {
+        }
+    }
+}
