@@ -8,10 +8,10 @@ namespace VisitorUserApp
     /// </summary>
     class AppConfig : IAppConfig
     {
-        public string ApiBaseUrl => "https://visitorapi.example/";
+        public string ApiBaseUrl => System.Environment.GetEnvironmentVariable("VISITORUSERAPP_API_URL") is string url ? url.TrimEnd('/') + "/" : "https://visitorapi.example/";
 
         public int ApiPort => 443;
 
-        public string StorageAccUrl => "https://visitorstorage.example/";
+        public string StorageAccUrl => System.Environment.GetEnvironmentVariable("VISITORUSERAPP_API_URL") is string url ? url.TrimEnd('/') + "/" : "https://visitorstorage.example/";
     }
 }

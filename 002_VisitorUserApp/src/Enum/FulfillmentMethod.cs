@@ -8,6 +8,8 @@ namespace VisitorUserApp.Enum
     public enum FulfillmentMethod
     {
         Other = 0,
+        None = Other,
+        Unspecified = Other,
         InHouseDelivery = 1,
         ThirdPartyDelivery = 2,
         SelfPickUp = 3,

@@ -10,6 +10,7 @@ namespace VisitorUserApp.Enum
         Success = 1,
         Failed = 2,
         Cancelled = 3,
-        Requery = 4
+        Requery = 4,
+        Error = 5
     }
 }

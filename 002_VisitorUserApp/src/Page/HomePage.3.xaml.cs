@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         public static int MyProperty { get; set; }
@@ -149,19 +148,6 @@ namespace VisitorUserApp.Page
                 root.Children.Add(frame);
                 return root;
             });
-        }
-
-        /// <summary>
-        /// Page resources take precedence over application resources. A missing key, or a value
-        /// that is not a Style, returns null, which leaves the view's default style.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value as Style;
-            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value as Style;
-            return null;
         }
     }
 

@@ -1,13 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using VisitorUserApp.Common;
 using FFImageLoading.Forms;
-using VisitorUserApp.Common.ApiJsonService;
-using VisitorUserApp.Pages.Dashboard;
-using VisitorUserApp.Common.Settings;
 using Plugin.Badge.Abstractions;
 using FreshMvvm;
-using VisitorUserApp.Pages.NotificationScreen;
 
 namespace VisitorUserApp.Page
 {

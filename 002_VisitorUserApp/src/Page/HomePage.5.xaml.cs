@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private DataTemplate CreateEventItemTemplate()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private DataTemplate CreateNoticeTemplate()

@@ -21,7 +21,6 @@ using Command = Xamarin.Forms.Command;
 using Application = Xamarin.Forms.Application;
 using VisitorUserApp.PageModel.Loyalty;
 using VisitorUserApp.DTO.Loyalty;
-using VisitorUserApp.Abstractions.Coupon;
 using VisitorUserApp.PageModel.Notice;
 
 namespace VisitorUserApp.PageModel

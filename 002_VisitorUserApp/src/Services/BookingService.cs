@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Core;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Common;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.DTO.Company;
@@ -16,6 +15,7 @@ using VisitorUserApp.Enum;
 using VisitorUserApp.ViewModel.Menu;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Crashes;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services
 {
@@ -77,12 +77,12 @@ namespace VisitorUserApp.Services
                 {
                     // Only 401 is surfaced to the user. Any other non-success status falls through
                     // to an empty result with no alert.
-                    await Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", "Ok");
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", "Ok");
                 }
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
 
                 return new BookingListDTO();
@@ -271,7 +271,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<RetailStaffDTO>();
@@ -300,7 +300,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return false;

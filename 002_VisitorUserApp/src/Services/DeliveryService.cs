@@ -6,11 +6,11 @@ using Newtonsoft.Json;
 using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Core;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Common;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.DTO.Delivery;
 using VisitorUserApp.ViewModel.Menu;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services
 {

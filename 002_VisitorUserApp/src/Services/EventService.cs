@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Core;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Common;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.Booking;
 using Xamarin.Forms;
@@ -57,7 +56,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return null;
@@ -84,7 +83,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return null;
@@ -105,7 +104,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return null;
@@ -137,7 +136,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return false;
@@ -167,7 +166,7 @@ namespace VisitorUserApp.Services
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return false;

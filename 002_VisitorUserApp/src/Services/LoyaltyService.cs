@@ -263,7 +263,7 @@ namespace VisitorUserApp.Services
             {
                 // On a non-success status, the raw response body is shown to the user as the alert
                 // text. An empty list is returned after the alert is dismissed.
-                await Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
             }
 
             return new List<LoyaltyVoucherDTO>();
@@ -311,7 +311,7 @@ namespace VisitorUserApp.Services
             }
             else
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
             }
 
             return false;

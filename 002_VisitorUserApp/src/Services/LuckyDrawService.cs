@@ -9,6 +9,7 @@ using VisitorUserApp.Abstractions.Core;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.LuckyDraw;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services
 {

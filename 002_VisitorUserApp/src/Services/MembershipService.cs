@@ -10,6 +10,7 @@ using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.Membership;
 using Xamarin.Forms;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services
 {
@@ -64,7 +65,7 @@ namespace VisitorUserApp.Services
 
                 if (!string.IsNullOrEmpty(responseResult))
                 {
-                    await Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", responseResult, "Ok");
                 }
 
                 return 0;

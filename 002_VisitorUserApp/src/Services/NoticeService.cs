@@ -66,7 +66,7 @@ namespace VisitorUserApp.Services
                 // silently to the empty list.
                 if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
-                    await Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", AppResources.OK);
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", AppResources.OK);
                 }
             }
             catch (Exception ex)
@@ -104,14 +104,14 @@ namespace VisitorUserApp.Services
 
                 if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
-                    await Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", AppResources.OK);
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", "Unauthorized status code", AppResources.OK);
                 }
             }
             catch (Exception ex)
             {
                 // Unlike the list methods, an exception here is also shown to the user before
                 // being tracked.
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, AppResources.OK);
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, AppResources.OK);
                 Crashes.TrackError(ex);
             }
             return null;

@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Crashes;
 using VisitorUserApp.ViewModel.Notice;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services
 {
@@ -50,7 +51,7 @@ namespace VisitorUserApp.Services
             }
             else
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", body, "OK");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", body, "OK");
             }
             return false;
         }

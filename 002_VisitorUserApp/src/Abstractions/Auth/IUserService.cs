@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Shared;
 using VisitorUserApp.ViewModel.Auth;
 
 namespace VisitorUserApp.Abstractions.Auth

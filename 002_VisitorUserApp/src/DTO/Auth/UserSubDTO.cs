@@ -7,5 +7,6 @@ namespace VisitorUserApp.DTO.Auth
     {
         public string Sub { get; set; }
         public string CompanyId { get; set; }
+        public string BranchId { get; set; }
     }
 }

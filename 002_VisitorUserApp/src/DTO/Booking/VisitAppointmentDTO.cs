@@ -49,7 +49,7 @@ namespace VisitorUserApp.DTO.Booking
             // navigation shape or binding context ignores the tap.
             GoAppointmentDetailCommand = new Command(async () =>
             {
-                if (Application.Current.MainPage is FreshTabbedNavigationContainer tabbedPage)
+                if (Xamarin.Forms.Application.Current.MainPage is FreshTabbedNavigationContainer tabbedPage)
                 {
                     // Assumes every tab is a NavigationPage; a tab of any other type leaves
                     // navPage null and the next line throws.

@@ -1,5 +1,4 @@
 using System;
-using VisitorUserApp.Model;
 using VisitorUserApp.PageModel.Appointment;
 using Xamarin.Essentials;
 using Xamarin.Forms;

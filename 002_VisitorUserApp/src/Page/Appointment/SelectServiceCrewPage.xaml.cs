@@ -1,6 +1,4 @@
 using FreshMvvm;
-using VisitorUserApp.Helpers;
-using VisitorUserApp.Services.Interface;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using System;
-using VisitorUserApp.Model.Auth;
 using VisitorUserApp.PageModel.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using FreshMvvm;
 using Plugin.InputKit.Shared.Controls;
-using VisitorUserApp.Enums;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VisitorUserApp.ViewModel.Loyalty;
-using VisitorUserApp.Model.Response.Loyalty;
 
 namespace VisitorUserApp.Page.Loyalty
 {

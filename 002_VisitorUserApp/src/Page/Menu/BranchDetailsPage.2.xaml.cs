@@ -14,6 +14,12 @@ namespace VisitorUserApp.Page.Menu
 {
     public partial class BranchDetailsPage : ContentPage
     {
+        private TabViewControl tabView;
+        private CollectionView ProductCollectionView;
+        private CollectionView ServicesCollectionView;
+        private Grid entrySearch;
+        private CustomEntry entryInput;
+
         /// <summary>
         /// Builds the page in code; ViewModel commands bind by name, and Resource lookups fall back
         /// to Application resources, then default.
@@ -288,7 +294,7 @@ namespace VisitorUserApp.Page.Menu
             };
             var productGrid = new Grid();
             var productTabLabel = new Label();
-            productTabLabel.SetBinding(Label.TextProperty, "MenuFirstTab");
+            productTabLabel.SetDynamicResource(Label.TextProperty, "MenuFirstTab");
             productGrid.Children.Add(productTabLabel);
 
             ProductCollectionView = new CollectionView
@@ -304,7 +310,7 @@ namespace VisitorUserApp.Page.Menu
             ProductCollectionView.SetBinding(SelectableItemsView.SelectedItemProperty, "SelectedProduct");
 
             var productGroupHeaderTemplate = new DataTemplate();
-            ((IDataTemplate)productGroupHeaderTemplate).LoadTemplate = new ProductGroupHeaderTemplate
+            ((IDataTemplate)productGroupHeaderTemplate).LoadTemplate = new CategoryCellTemplate
             {
                 parentValues = new object[] { productGroupHeaderTemplate, ProductCollectionView, productGrid, productTab, tabView, rootLayout, this },
                 root = this
@@ -312,7 +318,7 @@ namespace VisitorUserApp.Page.Menu
             ProductCollectionView.GroupHeaderTemplate = productGroupHeaderTemplate;
 
             var productGroupFooterTemplate = new DataTemplate();
-            ((IDataTemplate)productGroupFooterTemplate).LoadTemplate = new ProductGroupFooterTemplate
+            ((IDataTemplate)productGroupFooterTemplate).LoadTemplate = new SeparatorTemplate
             {
                 parentValues = new object[] { productGroupFooterTemplate, ProductCollectionView, productGrid, productTab, tabView, rootLayout, this },
                 root = this
@@ -320,7 +326,7 @@ namespace VisitorUserApp.Page.Menu
             ProductCollectionView.GroupFooterTemplate = productGroupFooterTemplate;
 
             var productItemTemplate = new DataTemplate();
-            ((IDataTemplate)productItemTemplate).LoadTemplate = new ProductItemTemplate
+            ((IDataTemplate)productItemTemplate).LoadTemplate = new TemplateScope
             {
                 parentValues = new object[] { productItemTemplate, ProductCollectionView, productGrid, productTab, tabView, rootLayout, this },
                 root = this
@@ -361,7 +367,7 @@ namespace VisitorUserApp.Page.Menu
             ServicesCollectionView.SetBinding(SelectableItemsView.SelectedItemProperty, "SelectedService");
 
             var serviceGroupHeaderTemplate = new DataTemplate();
-            ((IDataTemplate)serviceGroupHeaderTemplate).LoadTemplate = new ServiceGroupHeaderTemplate
+            ((IDataTemplate)serviceGroupHeaderTemplate).LoadTemplate = new CategoryCellTemplate
             {
                 parentValues = new object[] { serviceGroupHeaderTemplate, ServicesCollectionView, servicesTab, tabView, rootLayout, this },
                 root = this
@@ -369,7 +375,7 @@ namespace VisitorUserApp.Page.Menu
             ServicesCollectionView.GroupHeaderTemplate = serviceGroupHeaderTemplate;
 
             var serviceGroupFooterTemplate = new DataTemplate();
-            ((IDataTemplate)serviceGroupFooterTemplate).LoadTemplate = new ServiceGroupFooterTemplate
+            ((IDataTemplate)serviceGroupFooterTemplate).LoadTemplate = new SeparatorTemplate
             {
                 parentValues = new object[] { serviceGroupFooterTemplate, ServicesCollectionView, servicesTab, tabView, rootLayout, this },
                 root = this
@@ -377,7 +383,7 @@ namespace VisitorUserApp.Page.Menu
             ServicesCollectionView.GroupFooterTemplate = serviceGroupFooterTemplate;
 
             var serviceItemTemplate = new DataTemplate();
-            ((IDataTemplate)serviceItemTemplate).LoadTemplate = new ServiceItemTemplate
+            ((IDataTemplate)serviceItemTemplate).LoadTemplate = new TemplateScope
             {
                 parentValues = new object[] { serviceItemTemplate, ServicesCollectionView, servicesTab, tabView, rootLayout, this },
                 root = this

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.Menu
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BranchDetailsPage : ContentPage
     {
         /// <summary>

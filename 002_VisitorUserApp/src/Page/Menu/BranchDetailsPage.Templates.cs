@@ -64,6 +64,12 @@ namespace VisitorUserApp.Page.Menu
         {
             internal object[] parentValues;
             internal BranchDetailsPage root;
+
+            // Product and service rows: the row template of part 3.
+            internal object LoadDataTemplate()
+            {
+                return root.LoadDataTemplate().CreateContent();
+            }
         }
     }
 }

@@ -2,7 +2,6 @@ using FreshMvvm;
 using VisitorUserApp.PageModel.Menu;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using VisitorUserApp.Pop;
 
 namespace VisitorUserApp.Page.Menu
 {

@@ -1,9 +1,6 @@
-using VisitorUserApp.Page.Checkout;
-using VisitorUserApp.Resources.Strings;
 using VisitorUserApp.ViewModel.Menu;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static VisitorUserApp.ViewModel.Menu.SelectDeliveryAddressPageModel;
 
 namespace VisitorUserApp.Page.Menu
 {

@@ -1,8 +1,6 @@
 using System;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Calendar.Models;
-using VisitorUserApp.Component;
-using VisitorUserApp.Shared;
 using Xam.Plugin.TabView;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -10,9 +8,10 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentManagerPage : ContentPage
     {
+        private TabViewControl tabView;
+
         /// <summary>
         /// Builds both tabs in code; each list binds to view-model members by name, so renaming
         /// RequestAppointments, ApprovedAppointments or their commands breaks the bindings without
@@ -28,7 +27,7 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             var logo = new Image
             {
-                Source = (ImageSource)Application.Current.Resources["AppLogo"],
+                Source = (string)Application.Current.Resources["AppLogo"],
                 HeightRequest = 30,
                 WidthRequest = 300,
                 Margin = new Thickness(0, 10, 0, 0),

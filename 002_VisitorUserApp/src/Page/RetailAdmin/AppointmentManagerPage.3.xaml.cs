@@ -1,11 +1,8 @@
-using VisitorUserApp.LanguageResource;
-using VisitorUserApp.ViewModel.RetailAdmin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentManagerPage : ContentPage
     {
         private DataTemplate CreateDisplayDateTemplate()

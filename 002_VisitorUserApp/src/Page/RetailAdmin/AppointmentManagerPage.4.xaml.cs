@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentManagerPage : ContentPage
     {
         /// <summary>

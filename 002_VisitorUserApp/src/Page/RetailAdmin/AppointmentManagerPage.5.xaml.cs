@@ -1,5 +1,4 @@
 using FreshMvvm;
-using VisitorUserApp.Helper;
 using VisitorUserApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,19 +3,16 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VisitorUserApp.Api;
-using VisitorUserApp.ApiService.RetailAdmin;
-using VisitorUserApp.DTO.General;
-using VisitorUserApp.IService;
-using VisitorUserApp.LanguageData;
-using VisitorUserApp.Passcode;
+// The constructor and AppointmentManagerTapped below belong to another program's page of the same
+// name (its passcode screen, API client and labels); they stay out of this build.
+#if OTHER_PROGRAM
+#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentManagerPage : ContentPage
     {
         /// <summary>
@@ -23,6 +20,7 @@ namespace VisitorUserApp.Page.RetailAdmin
         /// </summary>
         private static readonly DataTemplate AppointmentTemplate = new DataTemplate(CreateAppointmentView);
 
+#if OTHER_PROGRAM
         public AppointmentManagerPage()
         {
             InitializeComponent();
@@ -40,6 +38,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             noti.HeightRequest = PageSize.GetContentLayoutHeight(9.75);
             all.HeightRequest = PageSize.GetContentLayoutHeight(8.8);
         }
+#endif
 
         /// <summary>
         /// Builds a single row: a start time header, then a three-row grid holding the photo and
@@ -233,6 +232,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             return root;
         }
 
+#if OTHER_PROGRAM
         private async void AppointmentManagerTapped(object sender, EventArgs e)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -320,5 +320,6 @@ namespace VisitorUserApp.Page.RetailAdmin
                 await DisplayToast(lblOffline.Text, 2000, ToastPosition.Bottom);
             }
         }
+#endif
     }
 }

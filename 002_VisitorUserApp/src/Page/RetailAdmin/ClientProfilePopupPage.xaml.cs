@@ -1,11 +1,9 @@
 using Rg.Plugins.Popup.Services;
 using System;
-using VisitorUserApp.Base.Models.BModel.Response;
 using VisitorUserApp.ViewModel.Appointment;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static VisitorUserApp.Base.Utils.Utility;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VisitorUserApp.Page.Settings
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : ContentPage
     {
         /// <summary>
@@ -15,11 +14,6 @@ namespace VisitorUserApp.Page.Settings
         /// empty here for content added elsewhere.
         /// </summary>
         private StackLayout MembercardContent;
-
-        public SettingsPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole page in code; bindings resolve against the BindingContext, so command

@@ -10,7 +10,6 @@ using VisitorUserApp.Abstractions.Application;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Company;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Common;
 using VisitorUserApp.DTO.Auth;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.DTO.Company;

@@ -15,7 +15,6 @@ using VisitorUserApp.Page.Appointment;
 using VisitorUserApp.Page.PopUp;
 using Rg.Plugins.Popup.Services;
 using System.Runtime.CompilerServices;
-using VisitorUserApp.Common.Helpers;
 using VisitorUserApp.Abstractions.Company;
 using System.Linq;
 using VisitorUserApp.DTO.Company;

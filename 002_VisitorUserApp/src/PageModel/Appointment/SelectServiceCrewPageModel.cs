@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using VisitorUserApp.Abstractions.Company;
-using VisitorUserApp.Controls;
 using VisitorUserApp.DTO.Company;
 using VisitorUserApp.Resources.Language;
 using VisitorUserApp.ViewModel.Appointment;

@@ -7,39 +7,19 @@ using FreshMvvm;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using VisitorUserApp.Services.Auth;
-using VisitorUserApp.Utils;
 using VisitorUserApp.ViewModel.Auth;
 using VisitorUserApp.DTO.Auth;
 
 using VisitorUserApp.Page.Auth;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Abstractions.Services;
 using VisitorUserApp.Abstractions.Application;
 using VisitorUserApp.Abstractions.Auth;
-using VisitorUserApp.Abstractions.Attendance;
-using VisitorUserApp.Abstractions.Booking;
 using VisitorUserApp.Abstractions.Core;
-using VisitorUserApp.Extensions;
-using VisitorUserApp.Abstractions.Enums;
-using VisitorUserApp.Page.Hybrid.Visitation;
-using VisitorUserApp.Page.Hybrid.VMS;
-using VisitorUserApp.PageModel.Hybrid.Visitation;
-using VisitorUserApp.PageModel.Hybrid.VMS;
 
 using VisitorUserApp.Page;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
-using VisitorUserApp.Abstractions.Settings;
-using VisitorUserApp.PageModel.Hybrid;
-using VisitorUserApp.Page.Hybrid;
-using VisitorUserApp.PageModel.Hybrid.Booking;
-using VisitorUserApp.Page.Hybrid.Booking;
-using VisitorUserApp.DTO.Visitation;
 using VisitorUserApp.DTO.Booking;
-using VisitorUserApp.PageModel.Hybrid.Attendance;
-using VisitorUserApp.Page.Hybrid.Attendance;
-using VisitorUserApp.Core;
-using VisitorUserApp.Abstractions.Security;
 
 namespace VisitorUserApp.PageModel.Auth
 {
@@ -228,7 +208,7 @@ namespace VisitorUserApp.PageModel.Auth
                             Email = Email,
                             Password = Password,
                             Username = Email,
-                            CompanyId = Constants.Constants.CompanyId
+                            CompanyId = Constants.CompanyId
                         };
 
                         var token = await _userService.UserLoginAsync(userInfo);

@@ -10,18 +10,15 @@ using VisitorUserApp.Services.Auth;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.Abstractions.Core;
-using VisitorUserApp.Abstractions.Messaging;
 using VisitorUserApp.Abstractions;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
 
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Common;
 
 using VisitorUserApp.ViewModel;
 using VisitorUserApp.ViewModel.Auth;
-using VisitorUserApp.PageModel.Common;
 
 namespace VisitorUserApp.PageModel.Auth
 {

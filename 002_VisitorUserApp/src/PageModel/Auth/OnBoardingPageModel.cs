@@ -8,20 +8,12 @@ using Acr.UserDialogs;
 using Xamarin.Forms;
 
 using VisitorUserApp.Page;
-using VisitorUserApp.PageModel.Hybrid;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.Abstractions.Core;
-using VisitorUserApp.Abstractions.Logging;
-using VisitorUserApp.Abstractions.Device;
-using VisitorUserApp.Abstractions.Extensions;
-using VisitorUserApp.Abstractions.Security;
-using VisitorUserApp.Abstractions.DAL;
-using VisitorUserApp.Abstractions.Settings;
 using VisitorUserApp.Abstractions.Application;
 
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Common;
 
 using VisitorUserApp.ViewModel;
 using VisitorUserApp.ViewModel.Auth;

@@ -13,14 +13,11 @@ using Newtonsoft.Json.Linq;
 using VisitorUserApp.Page;
 using VisitorUserApp.Page.Auth;
 
-using VisitorUserApp.Utils;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Core;
 
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Visitation;
-using VisitorUserApp.DTO.Common;
 
 using VisitorUserApp.ViewModel;
 using VisitorUserApp.ViewModel.Auth;
@@ -216,7 +213,7 @@ namespace VisitorUserApp.PageModel.Auth
                 return false;
             }
 
-            if (!Utils.Utils.IsValidEmail(User.Email))
+            if (!Utils.IsValidEmail(User.Email))
             {
                 currentPage._emailWarn.IsVisible = true;
                 return false;

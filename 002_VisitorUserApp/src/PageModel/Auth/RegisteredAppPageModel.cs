@@ -7,33 +7,15 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 
 using Acr.UserDialogs;
-using VisitorUserApp.Abstractions.Enums;
-using VisitorUserApp.Abstractions.Services;
-using VisitorUserApp.Abstractions.Settings;
-using VisitorUserApp.Abstractions.DAL;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Abstractions.Booking;
 using VisitorUserApp.Abstractions.Auth;
-using VisitorUserApp.Abstractions.Security;
 
 using VisitorUserApp.Page.Auth;
-using VisitorUserApp.Page.Hybrid;
-using VisitorUserApp.Page.Hybrid.Booking;
-using VisitorUserApp.Page.Hybrid.Attendance;
-using VisitorUserApp.Page.Hybrid.Visitation;
 
 using VisitorUserApp.PageModel;
-using VisitorUserApp.PageModel.Hybrid;
-using VisitorUserApp.PageModel.Hybrid.Booking;
-using VisitorUserApp.PageModel.Hybrid.Attendance;
-using VisitorUserApp.PageModel.Hybrid.Visitation;
 
-using VisitorUserApp.Core;
-using VisitorUserApp.Constants;
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Visitation;
 using VisitorUserApp.DTO.Booking;
-using VisitorUserApp.DTO.Common;
 
 using VisitorUserApp.ViewModel;
 using VisitorUserApp.ViewModel.Auth;

@@ -6,21 +6,16 @@ using Plugin.InputKit.Shared.Helpers;
 
 using VisitorUserApp.Page.Auth;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Abstractions.Device;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Core;
-using VisitorUserApp.Abstractions.Logging;
-using VisitorUserApp.Abstractions.IO;
 using System.Net.Http;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 
 using VisitorUserApp.DTO.Auth;
-using VisitorUserApp.DTO.Common;
 
 using VisitorUserApp.ViewModel;
 using VisitorUserApp.ViewModel.Auth;
-using VisitorUserApp.ViewModel.Retail;
 
 namespace VisitorUserApp.PageModel.Auth
 {

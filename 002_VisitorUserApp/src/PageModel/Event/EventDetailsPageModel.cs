@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.DTO.Booking;
-using VisitorUserApp.Helpers;
 using VisitorUserApp.Page.Event;
 using VisitorUserApp.Resources.Language;
 using VisitorUserApp.ViewModel.Event;

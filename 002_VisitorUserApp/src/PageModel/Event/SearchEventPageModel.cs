@@ -11,7 +11,6 @@ using VisitorUserApp.Resources.Language;
 using System;
 using VisitorUserApp.Page.Event;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Helpers;
 using VisitorUserApp.Abstractions.Core;
 using Xamarin.Forms;
 

@@ -11,7 +11,6 @@ using VisitorUserApp.Page.Loyalty;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 using VisitorUserApp.ViewModel.Booking;
-using VisitorUserApp.DTO.Store;
 using VisitorUserApp.DTO.Loyalty;
 
 using Rg.Plugins.Popup.Services;

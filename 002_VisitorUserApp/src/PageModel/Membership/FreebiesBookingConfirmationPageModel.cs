@@ -1,11 +1,7 @@
 using System;
 using System.Windows.Input;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Abstractions.DTO.Appointment;
-using VisitorUserApp.Abstractions.DTO.Product;
 using VisitorUserApp.Abstractions;
-using VisitorUserApp.Common;
-using VisitorUserApp.DTO.Order;
 using VisitorUserApp.Page.Membership;
 using VisitorUserApp.PageModel.Menu;
 using VisitorUserApp.Resources.Language;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Rg.Plugins.Popup.Services;
 using VisitorUserApp.Abstractions;
-using VisitorUserApp.Constants;
 using VisitorUserApp.Page.NearbyPromo;
 using VisitorUserApp.ViewModel.Notice;
 using VisitorUserApp.ViewModel.Shared;

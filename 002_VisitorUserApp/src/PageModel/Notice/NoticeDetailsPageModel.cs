@@ -6,7 +6,6 @@ using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.DTO.Auth;
 using VisitorUserApp.DTO.Booking;
-using VisitorUserApp.PageModel.Common;
 using VisitorUserApp.ViewModel.Notice;
 using Xamarin.Essentials;
 using Xamarin.Forms;

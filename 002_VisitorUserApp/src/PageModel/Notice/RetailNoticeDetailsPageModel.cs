@@ -12,7 +12,6 @@ using VisitorUserApp.Abstractions.Company;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.DTO.Company;
 using VisitorUserApp.DTO.Membership;
-using VisitorUserApp.DTO.Shared;
 using VisitorUserApp.Page.Notice;
 using VisitorUserApp.PageModel.Appointment;
 using VisitorUserApp.PageModel.Membership;

@@ -8,7 +8,6 @@ using Acr.UserDialogs;
 using Plugin.Calendar.Models;
 using Rg.Plugins.Popup.Extensions;
 using VisitorUserApp.Abstractions;
-using VisitorUserApp.DTO.Appointment;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.ViewModel.Appointment;
 using VisitorUserApp.ViewModel.Booking;

@@ -1,4 +1,3 @@
-using VisitorUserApp.Abstractions.PageModel;
 
 namespace VisitorUserApp.PageModel.Settings
 {

@@ -8,13 +8,13 @@ using System.Threading.Tasks;
 using VisitorUserApp.Abstractions.Company;
 using VisitorUserApp.Abstractions.Core;
 using VisitorUserApp.Abstractions.Data;
-using VisitorUserApp.Abstractions.Helpers;
 using VisitorUserApp.DTO;
 using VisitorUserApp.DTO.Application;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.DTO.Company;
 using VisitorUserApp.ViewModel.Menu;
 using Xamarin.Forms;
+using VisitorUserApp.DTO.Auth;
 
 namespace VisitorUserApp.Services.Company
 {
@@ -112,7 +112,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<ProductDTO>();
@@ -139,7 +139,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<RetailStaffDTO>();
@@ -173,7 +173,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<StaffAvailabilityResponse>();
@@ -213,7 +213,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<RetailAppointmentDTO>();
@@ -250,7 +250,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<StaffAvailabilityResponse>();
@@ -305,7 +305,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<RetailAppointmentDTO>();
@@ -341,7 +341,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return null;
@@ -375,7 +375,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return null;
@@ -424,7 +424,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<CheckVoucherDTO>();
@@ -468,7 +468,7 @@ namespace VisitorUserApp.Services.Company
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
                 Crashes.TrackError(ex);
             }
             return new List<CheckVoucherDTO>();

@@ -6,7 +6,9 @@ namespace VisitorUserApp.ViewModel.Event
     public enum RegistrationStatus
     {
         Unregisterd = 0,
+        Unregistered = Unregisterd,
         Registered = 1,
-        OnWaitingList = 2
+        OnWaitingList = 2,
+        Cancelled = 3
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using VisitorUserApp.DTO.Loyalty;
-using VisitorUserApp.Svc.Config;
 
 namespace VisitorUserApp.ViewModel.Loyalty
 {

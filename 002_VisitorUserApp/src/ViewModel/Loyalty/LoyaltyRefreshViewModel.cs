@@ -1,5 +1,4 @@
 using VisitorUserApp.DTO.Loyalty;
-using VisitorUserApp.Svc.Config;
 
 namespace VisitorUserApp.ViewModel.Loyalty
 {

@@ -1,6 +1,5 @@
 using System;
 using VisitorUserApp.DTO.Loyalty;
-using VisitorUserApp.Svc.Config;
 
 namespace VisitorUserApp.ViewModel.Loyalty
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using FreshMvvm;
 using VisitorUserApp.Page.Loyalty;
-using VisitorUserApp.ViewModel.Setting;
 using VisitorUserApp.PageModel.Loyalty;
 using VisitorUserApp.Resources.Language;
-using VisitorUserApp.ViewModel.Payment;
 
 namespace VisitorUserApp.ViewModel.Loyalty
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using VisitorUserApp.Svc.Config;
 using VisitorUserApp.Page.Membership;
 using VisitorUserApp.PageModel.Membership;
 using VisitorUserApp.Resources.Language;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using VisitorUserApp.Svc.Config;
 using VisitorUserApp.Page.Menu;
 using VisitorUserApp.PageModel.Menu;
 using VisitorUserApp.Resources.Language;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows.Input;
 
 using Xamarin.Forms;
-using VisitorUserApp.Svc.Config;
 using VisitorUserApp.Page.Menu;
 using VisitorUserApp.PageModel.Menu;
 using VisitorUserApp.Resources.Language;

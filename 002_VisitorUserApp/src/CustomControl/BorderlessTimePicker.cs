@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace VisitorUserApp.CustomControl
+{
+    /// <summary>
+    /// TimePicker drawn without border, margins or padding.
+    /// </summary>
+    public class BorderlessTimePicker : TimePicker
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace VisitorUserApp.CustomControl
+{
+    /// <summary>
+    /// Label drawn with an outline around its glyphs.
+    /// </summary>
+    public class OutlineLabel : Label
+    {
+    }
+}

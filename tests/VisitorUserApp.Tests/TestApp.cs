@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using FormsHost;
+using VisitorUserApp.Host;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace VisitorUserApp.Tests
+{
+    /// <summary>
+    /// Starts a fresh server stand-in on a free loopback port and the app through the host's own
+    /// start, with its stored state in a new folder.
+    /// </summary>
+    public static class TestApp
+    {
+        public static string ApiUrl { get; private set; }
+
+        public static App Start()
+        {
+            ApiUrl = StartServer();
+            var folder = Path.Combine(Path.GetTempPath(), "visitorapp-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("VISITORUSERAPP_API_URL", ApiUrl);
+            Environment.SetEnvironmentVariable("AKAVACHE_PATH", Path.Combine(folder, "cache"));
+            Environment.SetEnvironmentVariable("ESSENTIALS_PATH", Path.Combine(folder, "essentials"));
+            FormsPlatform.StorageFolder = Path.Combine(folder, "forms");
+            while (FormsPlatform.Answers.TryDequeue(out _)) { }
+            while (FormsPlatform.Shown.TryDequeue(out _)) { }
+            return VisitorUserApp.Host.Start.Run();
+        }
+
+        /// <summary>Restarts the app on the same server and stored state, as a phone reopening it.</summary>
+        public static App Restart() => VisitorUserApp.Host.Start.Run();
+
+        static string StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var url = $"http://127.0.0.1:{port}/";
+            var entry = Assembly.Load("VisitorApi").EntryPoint;
+            var thread = new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", url.TrimEnd('/') } })) { IsBackground = true };
+            thread.Start();
+            Until(() =>
+            {
+                try
+                {
+                    using var client = new TcpClient();
+                    client.Connect(IPAddress.Loopback, port);
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            });
+            return url;
+        }
+
+        public static Page Shown => FormsPlatform.ShownPage;
+
+        public static T PageModel<T>() where T : class => Shown?.BindingContext as T;
+
+        /// <summary>Waits for what an async command does in the background.</summary>
+        public static void Until(Func<bool> condition, int seconds = 20)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.UtcNow > end)
+                {
+                    throw new TimeoutException($"gave up waiting; page shown: {Host.Start.Describe(Application.Current?.MainPage)}; dialogs: {string.Join(" | ", FormsPlatform.Shown)}");
+                }
+                Thread.Sleep(25);
+            }
+        }
+
+        public static T WaitFor<T>() where T : class
+        {
+            Until(() => PageModel<T>() != null);
+            return PageModel<T>();
+        }
+
+        public static bool Said(string text) => FormsPlatform.Shown.Any(s => s.Contains(text));
+
+        public static void Answer(params object[] answers)
+        {
+            foreach (var answer in answers)
+            {
+                FormsPlatform.Answers.Enqueue(answer);
+            }
+        }
+    }
+}
