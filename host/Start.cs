@@ -21,7 +21,7 @@ namespace VisitorUserApp.Host
         /// <summary>
         /// The page shown: the root page's type, its tabs and current tab, and the page on screen.
         /// </summary>
-        public static string Describe(Page root)
+        public static string Describe(Xamarin.Forms.Page root)
         {
             var text = $"root: {root?.GetType().Name}";
             if (root is TabbedPage tabs)

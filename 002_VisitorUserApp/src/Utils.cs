@@ -30,7 +30,8 @@ namespace VisitorUserApp
         /// </summary>
         private static T GetThemeValue<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            Application.Current.Resources.TryGetValue(key, out var value);
+            return (T)value;
         }
 
         /// <summary>

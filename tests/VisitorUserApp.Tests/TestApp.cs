@@ -65,7 +65,7 @@ namespace VisitorUserApp.Tests
             return url;
         }
 
-        public static Page Shown => FormsPlatform.ShownPage;
+        public static Xamarin.Forms.Page Shown => FormsPlatform.ShownPage;
 
         public static T PageModel<T>() where T : class => Shown?.BindingContext as T;
 

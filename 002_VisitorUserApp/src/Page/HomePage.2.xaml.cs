@@ -14,7 +14,6 @@ using Lottie.Forms;
 
 namespace VisitorUserApp.Page
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
 

@@ -6,7 +6,6 @@ using FreshMvvm;
 
 namespace VisitorUserApp.Page
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
     }

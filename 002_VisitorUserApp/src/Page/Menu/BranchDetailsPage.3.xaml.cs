@@ -26,14 +26,14 @@ namespace VisitorUserApp.Page.Menu
                         new ColumnDefinition {Width = new GridLength(6.5, GridUnitType.Star)}
                     },
                     Padding = new Thickness(10, 20, 0, 15),
-                    BackgroundColor = (Color) Application.Current.Resources["MyGridColor"]
+                    BackgroundColor = (Color) FindTemplateResource(this, "MyGridColor")
                 };
 
                 /*-------------------------GET IMAGE & DISCOUNT RIBBON---------------------------*/
                 CachedImage imgBranch = new CachedImage
                 {
                     Aspect = Aspect.AspectFit,
-                    BackgroundColor = (Color) Application.Current.Resources["MyGridColor"],
+                    BackgroundColor = (Color) FindTemplateResource(this, "MyGridColor"),
                     HeightRequest = 100,
                     VerticalOptions = LayoutOptions.Start,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -71,7 +71,7 @@ namespace VisitorUserApp.Page.Menu
                 // One line with tail truncation keeps every row the same height for long names.
                 Label lblBrancName = new Label
                 {
-                    TextColor = (Color) Application.Current.Resources["MyButtonColor"],
+                    TextColor = (Color) FindTemplateResource(this, "MyButtonColor"),
                     FontFamily = "BoldSFProDisplay",
                     FontSize = 15,
                     MaxLines = 1,
@@ -83,7 +83,7 @@ namespace VisitorUserApp.Page.Menu
 
                 Label lblDesc = new Label
                 {
-                    TextColor = (Color) Application.Current.Resources["MyTextColor"],
+                    TextColor = (Color) FindTemplateResource(this, "MyTextColor"),
                     FontFamily = "RegularPoppins",
                     FontSize = 12,
                     MaxLines = 1,
@@ -102,7 +102,7 @@ namespace VisitorUserApp.Page.Menu
 
                 Label lblOriginalPrice = new Label
                 {
-                    TextColor = (Color) Application.Current.Resources["MyTextColor"],
+                    TextColor = (Color) FindTemplateResource(this, "MyTextColor"),
                     VerticalOptions = LayoutOptions.Center,
                     TextDecorations = (TextDecorations) new TextDecorationConverter().
                         ConvertFromInvariantString("Strikethrough"),
@@ -120,7 +120,7 @@ namespace VisitorUserApp.Page.Menu
                 /*-------------------------GET COMMISSION---------------------------*/
                 Label lblCommission = new Label
                 {
-                    TextColor = (Color) Application.Current.Resources["MyTextColor"],
+                    TextColor = (Color) FindTemplateResource(this, "MyTextColor"),
                     VerticalOptions = LayoutOptions.Center,
                     FontFamily = "RegularPoppins",
                     FontSize = 14
@@ -138,7 +138,7 @@ namespace VisitorUserApp.Page.Menu
                 /*-------------------------GET DISCOUNTED PRICE---------------------------*/
                 Label lblDisplayPrice = new Label
                 {
-                    TextColor = (Color) Application.Current.Resources["MyTextColor"],
+                    TextColor = (Color) FindTemplateResource(this, "MyTextColor"),
                     VerticalOptions = LayoutOptions.Center,
                     FontFamily = "RegularPoppins",
                     FontSize = 17
@@ -160,7 +160,7 @@ namespace VisitorUserApp.Page.Menu
                 BoxView boxLine = new BoxView
                 {
                     HeightRequest = 1,
-                    BackgroundColor = (Color) Application.Current.Resources["MyLineColor"]
+                    BackgroundColor = (Color) FindTemplateResource(this, "MyLineColor")
                 };
 
                 // Spacing 0 keeps the 1-unit separator directly against the bottom of the row.

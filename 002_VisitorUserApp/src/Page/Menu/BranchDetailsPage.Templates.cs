@@ -6,14 +6,14 @@ namespace VisitorUserApp.Page.Menu
     {
         /// <summary>
         /// Checks the page's own resources before the application-wide ones, so a page value
-        /// overrides the shared one. The fallback indexer throws if neither dictionary holds the
-        /// key.
+        /// overrides the shared one; null when neither dictionary holds the key.
         /// </summary>
         private static object FindTemplateResource(VisualElement root, string key)
         {
             if (root != null && root.Resources != null && root.Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            Application.Current.Resources.TryGetValue(key, out value);
+            return value;
         }
 
         private sealed class CategoryCellTemplate

@@ -21,13 +21,13 @@ namespace VisitorUserApp.Page.RetailAdmin
         {
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             NavigationPage.SetHasNavigationBar(this, false);
-            BackgroundColor = (Color)Application.Current.Resources["MyBackgroundColor"];
+            BackgroundColor = (Color)FindAppResource("MyBackgroundColor");
 
             var rootLayout = new StackLayout();
 
             var logo = new Image
             {
-                Source = (string)Application.Current.Resources["AppLogo"],
+                Source = (string)FindAppResource("AppLogo"),
                 HeightRequest = 30,
                 WidthRequest = 300,
                 Margin = new Thickness(0, 10, 0, 0),
@@ -37,8 +37,8 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             tabView = new TabViewControl();
             tabView.SetValue(TabViewControl.HeaderBackgroundColorProperty, Color.Transparent);
-            tabView.HeaderSelectionUnderlineColor = (Color)Application.Current.Resources["MyButtonColor"];
-            tabView.HeaderTabTextColor = (Color)Application.Current.Resources["MyButtonColor"];
+            tabView.HeaderSelectionUnderlineColor = (Color)FindAppResource("MyButtonColor");
+            tabView.HeaderTabTextColor = (Color)FindAppResource("MyButtonColor");
             tabView.SetValue(TabViewControl.HeaderTabTextFontFamilyProperty, "BoldSFProDisplay");
             tabView.HorizontalOptions = LayoutOptions.FillAndExpand;
             tabView.SetValue(TabViewControl.IsSwipeEnabledProperty, true);

@@ -34,9 +34,9 @@ namespace VisitorUserApp.Page.RetailAdmin
             // application-wide one.
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
-            // Fallback when the page has no such key; Application.Current.Resources must then hold
-            // it, or the indexer throws KeyNotFoundException.
-            return Application.Current.Resources[key];
+            // Fallback when the page has no such key; a key the application resources lack too
+            // gives null.
+            return FindAppResource(key);
         }
     }
 }

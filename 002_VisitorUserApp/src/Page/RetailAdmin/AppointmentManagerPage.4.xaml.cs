@@ -16,7 +16,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var startTimeLabel = new Label
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 Margin = new Thickness(0, 0, 10, 0),
             };
             // The "hh:mm tt" format gives 12-hour time with an AM/PM marker, so 14:05 shows as
@@ -47,20 +47,20 @@ namespace VisitorUserApp.Page.RetailAdmin
             {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 16,
-                TextColor = (Color)Application.Current.Resources["MyButtonColor"],
+                TextColor = (Color)FindAppResource("MyButtonColor"),
             };
             customerNameLabel.SetBinding(Label.TextProperty, new Binding("CustomerName"));
 
             var servicesLabel = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             servicesLabel.SetBinding(Label.TextProperty, new Binding("ServicesOrdered"));
 
             var locationLabel = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             locationLabel.SetBinding(Label.TextProperty, new Binding("Location"));
@@ -68,7 +68,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var remarksCaptionLabel = new Label
             {
                 Text = "Remarks:",
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             // The caption and the remark text share one visibility binding, so they are always
@@ -77,7 +77,7 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             var remarksLabel = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             remarksLabel.SetBinding(Label.TextProperty, new Binding("Remarks"));
@@ -111,8 +111,8 @@ namespace VisitorUserApp.Page.RetailAdmin
                 FontAttributes = FontAttributes.Bold,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 8,
-                TextColor = (Color)Application.Current.Resources["MyButtonTextColor"],
-                BackgroundColor = (Color)Application.Current.Resources["MyButtonColor"]
+                TextColor = (Color)FindAppResource("MyButtonTextColor"),
+                BackgroundColor = (Color)FindAppResource("MyButtonColor")
             };
             Grid.SetColumn(approveButton, 0);
             // Only the approve text comes from the item; the decline text is fixed.
@@ -125,8 +125,8 @@ namespace VisitorUserApp.Page.RetailAdmin
                 FontAttributes = FontAttributes.Bold,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 8,
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
-                BackgroundColor = (Color)Application.Current.Resources["MyBackgroundColor"]
+                TextColor = (Color)FindAppResource("MyTextColor"),
+                BackgroundColor = (Color)FindAppResource("MyBackgroundColor")
             };
             Grid.SetColumn(declineButton, 1);
             declineButton.SetBinding(Button.CommandProperty, new Binding("DeclineCommand"));
@@ -152,7 +152,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var createdAtLabel = new Label
             {
                 HorizontalOptions = LayoutOptions.End,
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 13,
             };
             // Row 2 sits under the buttons in row 1; photo and details stay in row 0 by default.
@@ -169,14 +169,14 @@ namespace VisitorUserApp.Page.RetailAdmin
                     {
                         // The header strip and the grid below share MyLineColor, so the time and
                         // the body read as one block.
-                        BackgroundColor = (Color)Application.Current.Resources["MyLineColor"],
+                        BackgroundColor = (Color)FindAppResource("MyLineColor"),
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         Padding = new Thickness(0, 5, 0, 0),
                         Content = startTimeLabel
                     },
                     new Grid
                     {
-                        BackgroundColor = (Color)Application.Current.Resources["MyLineColor"],
+                        BackgroundColor = (Color)FindAppResource("MyLineColor"),
                         ColumnDefinitions =
                         {
                             new ColumnDefinition { Width = GridLength.Auto },
@@ -203,7 +203,7 @@ namespace VisitorUserApp.Page.RetailAdmin
                         HeightRequest = 1,
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.Start,
-                        BackgroundColor = (Color)Application.Current.Resources["MyButtonTextColor"],
+                        BackgroundColor = (Color)FindAppResource("MyButtonTextColor"),
                     }
                 }
             };

@@ -3,10 +3,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-// The constructor and AppointmentManagerTapped below belong to another program's page of the same
-// name (its passcode screen, API client and labels); they stay out of this build.
-#if OTHER_PROGRAM
-#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -20,6 +16,8 @@ namespace VisitorUserApp.Page.RetailAdmin
         /// </summary>
         private static readonly DataTemplate AppointmentTemplate = new DataTemplate(CreateAppointmentView);
 
+        // This constructor and AppointmentManagerTapped below belong to another program's page of
+        // the same name (its passcode screen, API client and labels); they stay out of this build.
 #if OTHER_PROGRAM
         public AppointmentManagerPage()
         {
@@ -54,7 +52,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var startTime = new Label
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 Margin = new Thickness(0, 0, 10, 0),
             };
             // The 12-hour format with an AM/PM marker; for example, a start time of 14:05 shows as
@@ -63,7 +61,7 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             var startTimeView = new ContentView
             {
-                BackgroundColor = (Color)Application.Current.Resources["MyLineColor"],
+                BackgroundColor = (Color)FindAppResource("MyLineColor"),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Padding = new Thickness(0, 5, 0, 0),
                 Content = startTime,
@@ -73,7 +71,7 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             var grid = new Grid
             {
-                BackgroundColor = (Color)Application.Current.Resources["MyLineColor"],
+                BackgroundColor = (Color)FindAppResource("MyLineColor"),
                 ColumnDefinitions =
                 {
                     new ColumnDefinition { Width = GridLength.Auto },
@@ -123,7 +121,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 16,
-                TextColor = (Color)Application.Current.Resources["MyButtonColor"],
+                TextColor = (Color)FindAppResource("MyButtonColor"),
             };
             customerName.SetBinding(Label.TextProperty, "CustomerName");
             details.Children.Add(customerName);
@@ -131,7 +129,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var servicesLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
             var services = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             services.SetBinding(Label.TextProperty, "ServicesOrdered");
@@ -141,7 +139,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var locationLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
             var location = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             location.SetBinding(Label.TextProperty, "Location");
@@ -151,7 +149,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             var remarksCaption = new Label
             {
                 Text = "Remarks:",
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             // The caption and the remark text both follow the same flag, so they are always shown
@@ -161,7 +159,7 @@ namespace VisitorUserApp.Page.RetailAdmin
 
             var remarks = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 15,
             };
             remarks.SetBinding(Label.TextProperty, "Remarks");
@@ -179,8 +177,8 @@ namespace VisitorUserApp.Page.RetailAdmin
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 8,
                 Margin = new Thickness(0, 15, 0, 0),
-                TextColor = (Color)Application.Current.Resources["MyButtonColor"],
-                BackgroundColor = (Color)Application.Current.Resources["MyButtonTextColor"],
+                TextColor = (Color)FindAppResource("MyButtonColor"),
+                BackgroundColor = (Color)FindAppResource("MyButtonTextColor"),
             };
             cancelButton.SetBinding(Button.CommandProperty, "DeclineCommand");
             // Spans both columns so the button runs under the photo as well as the details.
@@ -201,14 +199,14 @@ namespace VisitorUserApp.Page.RetailAdmin
             var staffCaption = new Label
             {
                 Text = "Assigned to: ",
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 13,
             };
             staffLayout.Children.Add(staffCaption);
 
             var staffName = new Label
             {
-                TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                TextColor = (Color)FindAppResource("MyTextColor"),
                 FontSize = 13,
             };
             // A path through Staff, so the name stays empty while Staff is null.
@@ -224,7 +222,7 @@ namespace VisitorUserApp.Page.RetailAdmin
             {
                 HeightRequest = 1,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = (Color)Application.Current.Resources["MyButtonTextColor"],
+                BackgroundColor = (Color)FindAppResource("MyButtonTextColor"),
                 VerticalOptions = LayoutOptions.Start,
             };
             root.Children.Add(separator);
@@ -297,7 +295,7 @@ namespace VisitorUserApp.Page.RetailAdmin
                         Label pending = new Label
                         {
                             Text = lblCurrentSlotIsEmpty.Text,
-                            TextColor = (Color)Application.Current.Resources["MyTextColor"],
+                            TextColor = (Color)FindAppResource("MyTextColor"),
                             FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                             HorizontalOptions = LayoutOptions.CenterAndExpand,
                             Margin = new Thickness(0, 10, 0, 0),

@@ -6,6 +6,14 @@ namespace VisitorUserApp.Page.RetailAdmin
     // template written in another part.
     public partial class AppointmentManagerPage
     {
+        // App.xaml merges the theme inside a merged dictionary: the resource indexer looks only one
+        // level down, TryGetValue looks through every level.
+        private static object FindAppResource(string key)
+        {
+            Application.Current.Resources.TryGetValue(key, out var value);
+            return value;
+        }
+
         private sealed class RequestGroupHeaderTemplate
         {
             internal object[] parentValues;

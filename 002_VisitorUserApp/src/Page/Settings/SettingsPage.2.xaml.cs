@@ -161,7 +161,7 @@ namespace VisitorUserApp.Page.Settings
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
             luckyDrawAnimation.SetBinding(AnimationView.CommandProperty, "GoLuckyDrawCommand");
-            luckyDrawAnimation.SetValue(AnimationView.AnimationProperty, Application.Current.Resources["LuckyDrawImage"]);
+            luckyDrawAnimation.SetValue(AnimationView.AnimationProperty, GetResource<object>("LuckyDrawImage"));
             luckyDrawAnimation.SetValue(AnimationView.AnimationSourceProperty, AnimationSource.AssetOrBundle);
             luckyDrawAnimation.SetValue(AnimationView.AutoPlayProperty, true);
             luckyDrawAnimation.SetValue(AnimationView.RepeatModeProperty, RepeatMode.Reverse);
@@ -254,9 +254,10 @@ namespace VisitorUserApp.Page.Settings
 
         private static T GetResource<T>(string key)
         {
-            // Throws KeyNotFoundException if the key is missing from application resources, and
+            // Searches the theme merged into the application resources too; throws
             // InvalidCastException if the stored value is not T.
-            return (T)Application.Current.Resources[key];
+            Application.Current.Resources.TryGetValue(key, out var value);
+            return (T)value;
         }
 
         private static string Translate(string key)
