@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FormsHost;
 using VisitorUserApp.Host;
+using VisitorUserApp.PageModel.Auth;
 using Xamarin.Forms;
 using Xunit;
 
@@ -90,6 +91,22 @@ namespace VisitorUserApp.Tests
         }
 
         public static bool Said(string text) => FormsPlatform.Shown.Any(s => s.Contains(text));
+
+        public static LoginPageModel OpenLogin()
+        {
+            Start();
+            WaitFor<OnBoardingPageModel>().GoLoginPageCommand.Execute(null);
+            return WaitFor<LoginPageModel>();
+        }
+
+        public static void SignIn(string email, string password)
+        {
+            var login = OpenLogin();
+            login.Email = email;
+            login.Password = password;
+            login.LoginCommand.Execute(null);
+            Until(() => Application.Current.MainPage is TabbedPage);
+        }
 
         public static void Answer(params object[] answers)
         {
