@@ -170,6 +170,11 @@ namespace FormsHost
             foreach (var shownPage in pages)
             {
                 shownPage.IsPlatformEnabled = true;
+                foreach (var scrollView in shownPage.Descendants().OfType<ScrollView>())
+                {
+                    scrollView.ScrollToRequested -= OnScrollToRequested;
+                    scrollView.ScrollToRequested += OnScrollToRequested;
+                }
             }
             foreach (var shownPage in pages)
             {
@@ -179,6 +184,14 @@ namespace FormsHost
                     shownPage.SendAppearing();
                 }
             }
+        }
+
+        /// <summary>As a phone's scroll view does: it moves to the asked position and says the scroll finished.</summary>
+        private static void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)
+        {
+            var controller = (IScrollViewController)sender;
+            controller.SetScrolledPosition(e.ScrollX, e.ScrollY);
+            controller.SendScrollFinished();
         }
 
         private static void OnContainerPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -464,11 +464,15 @@ namespace VisitorApi
         /// <summary>Uploaded profile photos by file name.</summary>
         public Dictionary<string, byte[]> Photos { get; set; } = new Dictionary<string, byte[]>();
 
+        /// <summary>The state last loaded: a test that runs the server in its own process reads what it holds.</summary>
+        public static State Current { get; private set; }
+
         public static State Load(string path)
         {
             var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
             var state = JsonSerializer.Deserialize<State>(File.ReadAllText(path), options);
             state.Normalize();
+            Current = state;
             return state;
         }
 

@@ -1,4 +1,5 @@
-// Stands in for Xamarin.Essentials' Permissions: answers as a phone whose user granted them.
+// Stands in for Xamarin.Essentials' Permissions: answers as a phone whose user granted them, unless a test sets
+// Answer (e.g. Denied, as a user who refused them).
 using System;
 using System.Threading.Tasks;
 
@@ -13,6 +14,8 @@ namespace Xamarin.Essentials
 
     public static class Permissions
     {
+        public static PermissionStatus Answer { get; set; } = PermissionStatus.Granted;
+
         public abstract class BasePermission
         {
         }
@@ -35,13 +38,13 @@ namespace Xamarin.Essentials
 
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
         {
-            return Task.FromResult(PermissionStatus.Granted);
+            return Task.FromResult(Answer);
         }
 
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
         {
-            Console.WriteLine($"[Permissions] would ask for {typeof(TPermission).Name}: granted");
-            return Task.FromResult(PermissionStatus.Granted);
+            Console.WriteLine($"[Permissions] would ask for {typeof(TPermission).Name}: {Answer}");
+            return Task.FromResult(Answer);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using FormsHost;
+using Rg.Plugins.Popup.Services;
 using VisitorUserApp.Host;
 using VisitorUserApp.PageModel.Auth;
 using Xamarin.Forms;
@@ -34,6 +35,13 @@ namespace VisitorUserApp.Tests
             FormsPlatform.StorageFolder = Path.Combine(folder, "forms");
             while (FormsPlatform.Answers.TryDequeue(out _)) { }
             while (FormsPlatform.Shown.TryDequeue(out _)) { }
+            // A new launch: the process-wide settings start from their defaults.
+            AppSettings.Instance.IsLogin = false;
+            AppSettings.Instance.LastHealthPromptDateTime = null;
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAllAsync(false).Wait();
+            }
             return VisitorUserApp.Host.Start.Run();
         }
 
@@ -47,6 +55,8 @@ namespace VisitorUserApp.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var url = $"http://127.0.0.1:{port}/";
+            // Many servers start in one test run: no config file watchers.
+            Environment.SetEnvironmentVariable("DOTNET_hostBuilder__reloadConfigOnChange", "false");
             var entry = Assembly.Load("VisitorApi").EntryPoint;
             var thread = new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", url.TrimEnd('/') } })) { IsBackground = true };
             thread.Start();
@@ -105,7 +115,7 @@ namespace VisitorUserApp.Tests
             login.Email = email;
             login.Password = password;
             login.LoginCommand.Execute(null);
-            Until(() => Application.Current.MainPage is TabbedPage);
+            Until(() => Application.Current.MainPage is TabbedPage && PageModel<VisitorUserApp.PageModel.RetailHomePageModel>() != null);
         }
 
         public static void Answer(params object[] answers)

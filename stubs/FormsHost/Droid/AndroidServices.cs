@@ -51,6 +51,7 @@ namespace FormsHost
         public void SetBrightness(float factor)
         {
             _brightness = factor;
+            Console.WriteLine($"[brightness] {factor}");
         }
 
         public float GetBrightness() => _brightness;

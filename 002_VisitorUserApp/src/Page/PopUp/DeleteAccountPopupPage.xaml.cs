@@ -83,6 +83,7 @@ namespace VisitorUserApp.Page.PopUp
         private async Task CancelPopup()
         {
            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+           _taskCompletionSource?.SetResult(null);
         }
 
         private async Task ClosePopupAsync()
@@ -95,7 +96,7 @@ namespace VisitorUserApp.Page.PopUp
 
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
             // The result is set only after the popup is removed, so the caller resumes with the
-            // page gone. Cancel never sets a result.
+            // page gone. Cancel sets a null result.
             _taskCompletionSource?.SetResult(TypedText);
         }
     }

@@ -476,11 +476,6 @@ namespace VisitorUserApp.PageModel.Appointment
 
             SSTVisibility = Utils.GetSSTOption();
 
-            MessagingCenter.Subscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX", async (sender, args) =>
-            {
-                await CallbackPelnorix(args);
-            });
-
             MessagingCenter.Subscribe<PaymentWebviewPage>(this, "PAYTABS",
                 sender => { HandlePaytabsSuccessPay(); });
 
@@ -489,7 +484,7 @@ namespace VisitorUserApp.PageModel.Appointment
 
         ~AppointmentConfirmationPageModel()
         {
-            MessagingCenter.Unsubscribe<IiPay88PaymentService>(this, "PELNORIX");
+            MessagingCenter.Unsubscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX");
 
             MessagingCenter.Unsubscribe<PaymentWebviewPage>(this, "PAYTABS");
         }
@@ -817,11 +812,24 @@ namespace VisitorUserApp.PageModel.Appointment
         protected override async void ViewIsAppearing(object sender, EventArgs e)
         {
             base.ViewIsAppearing(sender, e);
+            // The gateway's answer is for the confirmation page on screen only: a page closed
+            // earlier (not yet collected) must not answer a later payment.
+            MessagingCenter.Unsubscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX");
+            MessagingCenter.Subscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX", async (s, args) =>
+            {
+                await CallbackPelnorix(args);
+            });
             
             await SetLocationName();
             await SetDeliveryFee();
             await SetMemberDiscount();
             CalculateGrandTotal();
+        }
+
+        protected override void ViewIsDisappearing(object sender, EventArgs e)
+        {
+            base.ViewIsDisappearing(sender, e);
+            MessagingCenter.Unsubscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX");
         }
 
         private async Task SetMemberDiscount()

@@ -448,9 +448,9 @@ namespace VisitorUserApp.PageModel.Appointment
         }
 
         /// <summary>
-        /// Edits take the values from the page fields, and the start and end are built from local
-        /// date plus time. New requests instead take the values SendApprovalAsync copied onto
-        /// Appointment, where the times were already converted to UTC.
+        /// Edits and new requests both take the values SendApprovalAsync copied onto Appointment,
+        /// where the times were already converted to UTC: the health declaration's own instance
+        /// has only Appointment, not the page fields.
         /// </summary>
         public async Task SubmitFormAsync()
         {
@@ -465,12 +465,12 @@ namespace VisitorUserApp.PageModel.Appointment
                         UserSub = userSub,
                         Visit = new VisitAppointmentDTO()
                         {
-                            Remarks = Remark,
-                            CompanyName = CompanyName,
-                            Hostname = HostName,
-                            DateTimeFrom = FromDate.Date.Add(FromTime),
-                            DateTimeTo = ToDate.Date.Add(ToTime),
-                            VisitReason = VisitReason,
+                            Remarks = this.Appointment.Remarks,
+                            CompanyName = this.Appointment.CompanyVisit,
+                            Hostname = this.Appointment.PersonToVisit,
+                            DateTimeFrom = this.Appointment.AppointmentFromDateTime,
+                            DateTimeTo = this.Appointment.AppointmentToDateTime,
+                            VisitReason = this.Appointment.AppointmentReason,
                             Id = this.Appointment.AppointmentId,
                         },
                         CompanyId = Constants.CompanyId.ToString(),
@@ -483,7 +483,7 @@ namespace VisitorUserApp.PageModel.Appointment
                     }
                     else
                     {
-                        await CurrentPage.DisplayAlert("Alert", "Fail to update visit", Resources.Language.AppResources.OK);
+                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", "Fail to update visit", Resources.Language.AppResources.OK);
                     }
                 }
                 else

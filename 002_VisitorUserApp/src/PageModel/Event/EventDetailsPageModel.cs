@@ -368,7 +368,7 @@ namespace VisitorUserApp.PageModel.Event
             }
             else
             {
-                await CurrentPage.DisplayAlert(AppResources.Alert, "Fail to register event", AppResources.OK);
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Alert, "Fail to register event", AppResources.OK);
             }
         }
 
@@ -387,7 +387,7 @@ namespace VisitorUserApp.PageModel.Event
             }
             else
             {
-                await CurrentPage.DisplayAlert(AppResources.Alert, "Fail to cancel event", AppResources.OK);
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Alert, "Fail to cancel event", AppResources.OK);
             }
         }
 

@@ -120,7 +120,7 @@ namespace VisitorUserApp.PageModel.Host
             }
         }
 
-       private int _selectedRadioIndex;
+       private int _selectedRadioIndex = -1;
         public int SelectedRadioIndex
         {
             get => _selectedRadioIndex;

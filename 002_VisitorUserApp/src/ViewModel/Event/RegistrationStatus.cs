@@ -9,6 +9,6 @@ namespace VisitorUserApp.ViewModel.Event
         Unregistered = Unregisterd,
         Registered = 1,
         OnWaitingList = 2,
-        Cancelled = 3
+        Cancelled = Unregisterd
     }
 }
