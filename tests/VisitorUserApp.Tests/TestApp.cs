@@ -35,7 +35,10 @@ namespace VisitorUserApp.Tests
             FormsPlatform.StorageFolder = Path.Combine(folder, "forms");
             while (FormsPlatform.Answers.TryDequeue(out _)) { }
             while (FormsPlatform.Shown.TryDequeue(out _)) { }
-            // A new launch: the process-wide settings start from their defaults.
+            // A new launch: the last launch's pages and page models are gone, and the process-wide
+            // settings start from their defaults.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             AppSettings.Instance.IsLogin = false;
             AppSettings.Instance.LastHealthPromptDateTime = null;
             if (PopupNavigation.Instance.PopupStack.Count > 0)
