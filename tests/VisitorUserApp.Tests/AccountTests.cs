@@ -82,6 +82,23 @@ namespace VisitorUserApp.Tests
         }
 
         [Fact]
+        public void SignInWithTheServerOutOfReachShowsTheNetworkError()
+        {
+            var login = OpenLogin();
+            // The setting now points at a loopback port that nothing listens on.
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            var port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Environment.SetEnvironmentVariable("VISITORUSERAPP_API_URL", $"http://127.0.0.1:{port}/");
+            login.Email = "alice@example.com";
+            login.Password = "Alice#2026";
+            login.LoginCommand.Execute(null);
+            Until(() => Said("Unable to connect"));
+            Assert.IsNotType<TabbedPage>(Application.Current.MainPage);
+        }
+
+        [Fact]
         public void SignInRejectsAWrongPasswordAndABadEmail()
         {
             var login = OpenLogin();
