@@ -7,16 +7,10 @@ namespace Akavache
 {
     public static class BlobCache
     {
-        static IBlobCache _localMachine;
         static IBlobCache _userAccount;
         static ISecureBlobCache _secure;
 
         public static string ApplicationName { get; set; } = "Akavache";
-
-        public static IBlobCache LocalMachine
-        {
-            get { return _localMachine ??= new FileBlobCache("blobs"); }
-        }
 
         public static IBlobCache UserAccount
         {

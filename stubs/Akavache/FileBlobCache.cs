@@ -80,14 +80,5 @@ namespace Akavache
                 return Observable.Return(Unit.Default);
             }
         }
-
-        public IObservable<Unit> InvalidateAll()
-        {
-            lock (Gate)
-            {
-                Save(new Dictionary<string, string>());
-                return Observable.Return(Unit.Default);
-            }
-        }
     }
 }

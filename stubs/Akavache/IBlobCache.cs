@@ -7,8 +7,6 @@ namespace Akavache
     public interface IBlobCache
     {
         IObservable<Unit> Invalidate(string key);
-
-        IObservable<Unit> InvalidateAll();
     }
 
     public interface ISecureBlobCache : IBlobCache

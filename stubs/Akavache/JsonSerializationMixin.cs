@@ -1,7 +1,6 @@
 // Stands in for Akavache's object methods on IBlobCache (package Akavache): objects kept by key as JSON (Newtonsoft.Json).
 // A key that is not there gives KeyNotFoundException, as the real cache does.
 using System;
-using System.Collections.Generic;
 using System.Reactive;
 using System.Reactive.Linq;
 using Newtonsoft.Json;
@@ -18,15 +17,6 @@ namespace Akavache
         public static IObservable<T> GetObject<T>(this IBlobCache blobCache, string key)
         {
             return ((FileBlobCache)blobCache).GetText(key).Select(JsonConvert.DeserializeObject<T>);
-        }
-
-        public static IObservable<T> GetOrCreateObject<T>(this IBlobCache blobCache, string key, Func<T> fetchFunc)
-        {
-            return blobCache.GetObject<T>(key).Catch<T, KeyNotFoundException>(_ =>
-            {
-                var value = fetchFunc();
-                return blobCache.InsertObject(key, value).Select(__ => value);
-            });
         }
 
         public static IObservable<Unit> InvalidateObject<T>(this IBlobCache blobCache, string key)

@@ -3,7 +3,6 @@ namespace Com.OneSignal.Abstractions
 {
     public enum OSInFocusDisplayOption
     {
-        None,
         InAppAlert,
         Notification
     }
@@ -15,10 +14,6 @@ namespace Com.OneSignal.Abstractions
         void SetExternalUserId(string externalId);
 
         void RemoveExternalUserId();
-
-        void SendTag(string key, string value);
-
-        void DeleteTag(string key);
 
         void SetSubscription(bool enable);
     }

@@ -1,7 +1,6 @@
 // Stands in for Com.OneSignal's device registration (package Com.OneSignal): no push service is reachable here, so
-// it keeps what the app sets (app id, external user id, tags, subscription) and prints each change.
+// it keeps what the app sets (app id, external user id, subscription) and prints each change.
 using System;
-using System.Collections.Concurrent;
 using Com.OneSignal.Abstractions;
 
 namespace Com.OneSignal
@@ -15,8 +14,6 @@ namespace Com.OneSignal
         public string ExternalUserId { get; private set; }
 
         public bool Subscribed { get; private set; } = true;
-
-        public ConcurrentDictionary<string, string> Tags { get; } = new ConcurrentDictionary<string, string>();
 
         public OneSignalBuilder StartInit(string appId)
         {
@@ -38,18 +35,6 @@ namespace Com.OneSignal
         {
             ExternalUserId = null;
             Console.WriteLine("[OneSignal] external user id removed");
-        }
-
-        public void SendTag(string key, string value)
-        {
-            Tags[key] = value;
-            Console.WriteLine($"[OneSignal] tag {key} = {value}");
-        }
-
-        public void DeleteTag(string key)
-        {
-            Tags.TryRemove(key, out _);
-            Console.WriteLine($"[OneSignal] tag {key} deleted");
         }
 
         public void SetSubscription(bool enable)

@@ -1,5 +1,5 @@
 // Stands in for FreshMvvm's IoC container (FreshIOC / IFreshIOC): interface-to-type registrations kept as one
-// instance each, registered instances (optionally by name), a later registration replacing an earlier one, and
+// instance each, instances registered by name, a later registration replacing an earlier one, and
 // construction through the greediest constructor whose parameters the container can resolve.
 using System;
 using System.Collections.Concurrent;
@@ -12,8 +12,6 @@ namespace FreshMvvm
     public interface IFreshIOC
     {
         void Register<TInterface, TImplementation>() where TImplementation : class, TInterface;
-
-        void Register<T>(T instance) where T : class;
 
         void Register<T>(T instance, string name) where T : class;
 
@@ -42,11 +40,6 @@ namespace FreshMvvm
         public void Register<TInterface, TImplementation>() where TImplementation : class, TInterface
         {
             _registrations[(typeof(TInterface), "")] = new Registration { ImplementationType = typeof(TImplementation) };
-        }
-
-        public void Register<T>(T instance) where T : class
-        {
-            Register(instance, "");
         }
 
         public void Register<T>(T instance, string name) where T : class

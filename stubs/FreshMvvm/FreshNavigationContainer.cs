@@ -9,15 +9,12 @@ namespace FreshMvvm
     {
         public FreshNavigationContainer(Page page, string navigationPageName) : base(page)
         {
-            NavigationServiceName = navigationPageName;
             if (page.BindingContext is FreshBasePageModel pageModel)
             {
                 pageModel.CurrentNavigationServiceName = navigationPageName;
             }
             FreshIOC.Container.Register<IFreshNavigationService>(this, navigationPageName);
         }
-
-        public string NavigationServiceName { get; }
 
         public Task PushPage(Page page, FreshBasePageModel model, bool modal = false, bool animate = true)
         {

@@ -7,8 +7,6 @@ namespace FreshMvvm
 {
     public interface IFreshNavigationService
     {
-        string NavigationServiceName { get; }
-
         Task PushPage(Page page, FreshBasePageModel model, bool modal = false, bool animate = true);
 
         Task PopPage(bool modal = false, bool animate = true);

@@ -7,13 +7,11 @@ namespace Plugin.Media.Abstractions
 {
     public enum CameraDevice
     {
-        Rear,
         Front
     }
 
     public enum PhotoSize
     {
-        Full,
         Medium
     }
 
@@ -35,13 +33,10 @@ namespace Plugin.Media.Abstractions
     {
         readonly Func<Stream> _streamGetter;
 
-        public MediaFile(string path, Func<Stream> streamGetter)
+        public MediaFile(Func<Stream> streamGetter)
         {
-            Path = path;
             _streamGetter = streamGetter;
         }
-
-        public string Path { get; }
 
         public Stream GetStream()
         {

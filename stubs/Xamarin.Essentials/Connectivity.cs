@@ -7,7 +7,6 @@ namespace Xamarin.Essentials
 {
     public enum NetworkAccess
     {
-        Unknown,
         None,
         Local,
         Internet

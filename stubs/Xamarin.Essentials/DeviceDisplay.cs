@@ -1,19 +1,16 @@
 // Stands in for Xamarin.Essentials' DeviceDisplay and DisplayInfo. This machine has no screen, so the main display
-// is the platform stand-in's phone screen: 1080 x 1920 pixels at density 3 (360 x 640 device-independent units).
+// is the platform stand-in's phone screen: 1080 pixels wide at density 3 (360 device-independent units).
 namespace Xamarin.Essentials
 {
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density)
+        public DisplayInfo(double width, double density)
         {
             Width = width;
-            Height = height;
             Density = density;
         }
 
         public double Width { get; }
-
-        public double Height { get; }
 
         public double Density { get; }
     }
@@ -22,7 +19,7 @@ namespace Xamarin.Essentials
     {
         public static DisplayInfo MainDisplayInfo
         {
-            get { return new DisplayInfo(1080, 1920, 3); }
+            get { return new DisplayInfo(1080, 3); }
         }
     }
 }

@@ -9,25 +9,11 @@ namespace Xamarin.Essentials
 {
     public enum GeolocationAccuracy
     {
-        Default,
-        Lowest,
-        Low,
-        Medium,
-        High,
-        Best
+        Medium
     }
 
     public class GeolocationRequest
     {
-        public GeolocationRequest()
-        {
-        }
-
-        public GeolocationRequest(GeolocationAccuracy accuracy)
-        {
-            DesiredAccuracy = accuracy;
-        }
-
         public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
         {
             DesiredAccuracy = accuracy;
@@ -55,11 +41,6 @@ namespace Xamarin.Essentials
         public static Task<Location> GetLastKnownLocationAsync()
         {
             return Task.FromResult(Current());
-        }
-
-        public static Task<Location> GetLocationAsync(GeolocationRequest request)
-        {
-            return GetLocationAsync(request, CancellationToken.None);
         }
 
         public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken)

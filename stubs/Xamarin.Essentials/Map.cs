@@ -6,7 +6,6 @@ namespace Xamarin.Essentials
 {
     public enum NavigationMode
     {
-        None,
         Default
     }
 

@@ -113,14 +113,6 @@ namespace VisitorUserApp.Services
 
         public async Task<bool> RequestNewVisit(AddVisitorDTO dto)
         {
-            if (string.IsNullOrEmpty(dto.UserSub))
-            {
-                dto.UserSub = await _securityTokenDataStore.GetUserSubAsync();
-            }
-            if (string.IsNullOrEmpty(dto.CompanyId))
-            {
-                dto.CompanyId = Utils.GetCompanyId().ToString();
-            }
             return await PostForResultAsync("api/v1/visit/RequestNewVisit", BuildContent(dto));
         }
 
@@ -139,14 +131,6 @@ namespace VisitorUserApp.Services
 
         public async Task<bool> UpdateVisit(EditVisitDTO dto)
         {
-            if (string.IsNullOrEmpty(dto.UserSub))
-            {
-                dto.UserSub = await _securityTokenDataStore.GetUserSubAsync();
-            }
-            if (string.IsNullOrEmpty(dto.CompanyId))
-            {
-                dto.CompanyId = Utils.GetCompanyId().ToString();
-            }
             return await PostForResultAsync("api/v1/visit/UpdateVisit", BuildContent(dto));
         }
 

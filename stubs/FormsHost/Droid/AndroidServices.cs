@@ -29,8 +29,6 @@ namespace FormsHost
 
     public class OrientationService : IOrientationService
     {
-        public static string Current { get; private set; } = "Portrait";
-
         public void Landscape() => Set("Landscape");
 
         public void Portrait() => Set("Portrait");
@@ -39,7 +37,6 @@ namespace FormsHost
 
         void Set(string orientation)
         {
-            Current = orientation;
             Console.WriteLine($"[orientation] {orientation}");
         }
     }

@@ -28,19 +28,14 @@ namespace VisitorUserApp.Services.Core
             return Task.FromResult(NetworkInterface.GetIsNetworkAvailable());
         }
 
-        /// <summary>
-        /// The url may be a host name or an absolute address; for an address only its host is
-        /// used, with the given port.
-        /// </summary>
         public async Task<bool> IsHttpsRemoteReachableAsync(string url, int port = 9809)
         {
-            var host = Uri.TryCreate(url, UriKind.Absolute, out var uri) ? uri.Host : url;
             try
             {
                 using (var timeout = new CancellationTokenSource(_connectTimeout))
                 using (var client = new TcpClient())
                 {
-                    await client.ConnectAsync(host, port, timeout.Token);
+                    await client.ConnectAsync(url, port, timeout.Token);
                     return client.Connected;
                 }
             }
