@@ -302,7 +302,8 @@ namespace VisitorUserApp
         public static async Task<Location> GetCurrentLocation(CancellationTokenSource cancellationTokenSource)
         {
             var request = new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromSeconds(10));
-            return await Geolocation.GetLocationAsync(request, cancellationTokenSource.Token);
+            try { return await Geolocation.GetLocationAsync(request, cancellationTokenSource.Token); }
+            catch (OperationCanceledException) { return null; }
         }
 
         public static async Task<Location> GetLastKnownLocation()

@@ -513,8 +513,9 @@ object MakeAppointment(Req r, bool withStaff, bool answerId)
         DeliveryFee = r.Body.Dec("DeliveryFee"),
         DiscountValue = r.Body.Dec("DiscountedValue"),
         MemberDiscount = r.Body.Dec("MemberDiscount"),
-        // The staff booking call sends no totals, so its total is the price of its services.
-        GrandTotal = withStaff ? lines.Sum(l => l.Quantity * S.Products.First(p => p.Id == l.ProductId).SellingPrice) : r.Body.Dec("GrandTotal"),
+        // The staff booking call sends no totals: its total is the price of its services plus SST
+        // (6%) on those that are not tax free, as the app's checkout works it out.
+        GrandTotal = withStaff ? Math.Round(lines.Sum(l => S.Products.First(p => p.Id == l.ProductId) is var p ? l.Quantity * p.SellingPrice * (p.IsTaxFree ? 1m : 1.06m) : 0), 2, MidpointRounding.AwayFromZero) : r.Body.Dec("GrandTotal"),
         VoucherCode = voucherCode,
         CreatedAt = DateTime.UtcNow
     };
@@ -859,7 +860,8 @@ Post("api/v1/door/GetAppointmentAndEventList", r =>
     var sub = r.Sub("Sub");
     return new
     {
-        EventAppointments = S.Events.Where(e => sub != null && e.Registered.Contains(sub)).Select(e => V.Event(e, sub)).ToList(),
+        // The app adds the user's registered events (GetMyEvents) to this list itself.
+        EventAppointments = new List<object>(),
         VisitAppointments = S.Visits.Where(v => sub != null && v.Sub == sub && v.Status != 4).OrderBy(v => v.DateTimeFrom).Select(V.Visit).ToList()
     };
 });

@@ -306,6 +306,8 @@ namespace VisitorApi
                 v.Status,
                 v.DateTimeFrom,
                 v.DateTimeTo,
+                DateFromTo = v.DateTimeFrom.Date == v.DateTimeTo.Date ? $"{v.DateTimeFrom:dd MMM yyyy}" : $"{v.DateTimeFrom:dd MMM yyyy} - {v.DateTimeTo:dd MMM yyyy}",
+                TimeFromTo = $"{v.DateTimeFrom:h:mm tt} - {v.DateTimeTo:h:mm tt}",
                 v.Remarks,
                 v.Hostname,
                 v.CompanyName,

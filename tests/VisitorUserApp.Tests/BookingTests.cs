@@ -88,6 +88,8 @@ namespace VisitorUserApp.Tests
             Assert.Equal(AppointmentStatus.Pending, booked.AppointmentStatus);
             Assert.Equal(slot.Timeslot.ToUniversalTime(), booked.StartTime.Value.ToUniversalTime());
             Assert.Equal("Haircut", booked.Products.Single().Name);
+            // The booking keeps the total that was charged: the service plus SST.
+            Assert.Equal(("RM 47.70", 47.70m), (confirm.GrandTotal, booked.GrandTotal));
         }
 
         [Fact]

@@ -151,6 +151,12 @@ namespace VisitorUserApp.Tests
                 var map = ((Page.NearbyPromo.NearbyPromoMapviewPage)WaitFor<NearbyPromoMapviewPageModel>().CurrentPage)._map;
                 Assert.Equal(3.139, map.VisibleRegion.Center.Latitude);
                 Assert.Equal(new[] { "New Latte Art", "Become a VIP" }, map.Pins.Select(p => p.Address));
+
+                // Back on the list, whose pending location request was cancelled, a refresh lists again.
+                Shown.Navigation.PopAsync().Wait();
+                var listed = nearby.Notices;
+                nearby.GetNoticeCommand.Execute(null);
+                Until(() => nearby.Notices != listed && nearby.Notices.Count == 2);
             }
             finally
             {
@@ -250,34 +256,6 @@ namespace VisitorUserApp.Tests
                 System.Environment.SetEnvironmentVariable("ESSENTIALS_LATITUDE", null);
                 System.Environment.SetEnvironmentVariable("ESSENTIALS_LONGITUDE", null);
             }
-        }
-
-        /// <summary>What the app prints (the stand-ins print what the phone would open or share) while it lives.</summary>
-        sealed class Printed : System.IDisposable
-        {
-            readonly System.IO.TextWriter _before = System.Console.Out;
-            readonly System.IO.StringWriter _text = new System.IO.StringWriter();
-            readonly System.IO.TextWriter _writer;
-
-            public Printed()
-            {
-                _writer = System.IO.TextWriter.Synchronized(_text);
-                System.Console.SetOut(_writer);
-            }
-
-            public string Text
-            {
-                get
-                {
-                    // The synchronized writer locks on itself.
-                    lock (_writer)
-                    {
-                        return _text.ToString();
-                    }
-                }
-            }
-
-            public void Dispose() => System.Console.SetOut(_before);
         }
 
         static RetailHomePageModel SignInAt(string email, string password, string latitude, string longitude)

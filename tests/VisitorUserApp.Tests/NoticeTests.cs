@@ -59,6 +59,12 @@ namespace VisitorUserApp.Tests
             Until(() => ShareService.LastShared?.EndsWith(NoticeLink + "3") == true);
             Assert.StartsWith("Join the VIP membership today.", ShareService.LastShared);
 
+            // Its phone contact opens the dialler on the number.
+            using var output = new Printed();
+            var phone = ((RetailNoticeDetailsPage)details.CurrentPage)._contactLayout.Children[0].GestureRecognizers.OfType<TapGestureRecognizer>().Single();
+            phone.Command.Execute(phone.CommandParameter);
+            Assert.Contains("[Launcher] would open tel:+60312345678\n", output.Text.Replace("\r", ""));
+
             // A promotion found nearby (standing at Demo Central) shares the promoting company's link.
             details.BackCommand.Execute(null);
             Environment.SetEnvironmentVariable("ESSENTIALS_LATITUDE", "3.139");

@@ -129,4 +129,32 @@ namespace VisitorUserApp.Tests
             }
         }
     }
+
+    /// <summary>What the app prints (the stand-ins print what the phone would open or share) while it lives.</summary>
+    public sealed class Printed : IDisposable
+    {
+        readonly TextWriter _before = Console.Out;
+        readonly StringWriter _text = new StringWriter();
+        readonly TextWriter _writer;
+
+        public Printed()
+        {
+            _writer = TextWriter.Synchronized(_text);
+            Console.SetOut(_writer);
+        }
+
+        public string Text
+        {
+            get
+            {
+                // The synchronized writer locks on itself.
+                lock (_writer)
+                {
+                    return _text.ToString();
+                }
+            }
+        }
+
+        public void Dispose() => Console.SetOut(_before);
+    }
 }

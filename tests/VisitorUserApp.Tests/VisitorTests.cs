@@ -109,6 +109,11 @@ namespace VisitorUserApp.Tests
             WaitFor<RetailHomePageModel>();
             Until(() => MyEvents().Any(e => e.EventId == yoga.EventId));
 
+            // The Building Home lists it once, under Events.
+            var home = Show<HomePageModel>();
+            Until(() => home.HomeDatas?.Any(g => g.Name == "Events") == true);
+            Assert.Equal(yoga.EventId, home.HomeDatas.Single(g => g.Name == "Events").Single().Id);
+
             // Listed again it is registered and, with its one place taken, full.
             search = OpenEventSearch();
             yoga = search.EventDataSource.Single(e => e.Name == "Rooftop Yoga");
@@ -134,7 +139,7 @@ namespace VisitorUserApp.Tests
             Until(() => host.AppointmentRequests.Count == 2);
             Assert.Equal("(2)", host.AppointmentRequestCount);
             var detail = OpenRequest(host, "Bob Ng");
-            Assert.Equal("Maintenance", detail.SelectedAppointmentRequest.VisitReason);
+            Assert.Equal(("Maintenance", $"{day:dd MMM yyyy}", "2:00 PM - 3:00 PM"), (detail.SelectedAppointmentRequest.VisitReason, detail.SelectedAppointmentRequest.DateFromTo, detail.SelectedAppointmentRequest.TimeFromTo));
 
             // The second reason is the host's own words.
             TapRadio(Shown.FindByName<RadioButtonGroupView>("radioGroup"), 1);
