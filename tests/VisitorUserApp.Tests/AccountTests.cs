@@ -128,11 +128,17 @@ namespace VisitorUserApp.Tests
             var profile = WaitFor<CreateProfilePageModel>();
             Assert.Same(register.User, profile.User);
 
-            // The camera stand-in has no camera: the photo stays unset.
+            // A cancelled camera leaves the photo unset; the next one takes it.
             Answer(AppResources.Camera);
             profile.OpenSelfieCameraCommand.Execute(null);
             Until(() => profile.PressEnabled);
             Assert.Null(profile.User.FacePhotoMedia);
+            var photo = WithPhoto(() =>
+            {
+                Answer(AppResources.Camera);
+                profile.OpenSelfieCameraCommand.Execute(null);
+                Until(() => profile.PressEnabled && profile.User.FacePhotoMedia != null);
+            });
 
             profile.User.FirstName = "Carol";
             profile.IsRead = true;
@@ -143,7 +149,7 @@ namespace VisitorUserApp.Tests
             var user = Server<UserDTO>("api/v1/user/GetUserInfo", new { Sub = sub });
             Assert.Equal("Carol", user.FirstName);
             Assert.Equal("0123456789", user.Phone);
-            Assert.True(string.IsNullOrEmpty(user.ProfileImageUrl));
+            Assert.Equal(photo, Photo(user));
             Assert.True(Login("carol@example.com", "Carol#2026"));
         }
 
@@ -219,10 +225,17 @@ namespace VisitorUserApp.Tests
             profile.FirstName = "Robert";
             profile.MobileNumber = "0129876543";
             profile.Birthday = new DateTime(1988, 3, 3);
+            var photo = WithPhoto(() =>
+            {
+                Answer(AppResources.PickPhoto);
+                profile.OpenCameraCommand.Execute(null);
+                Until(() => profile.PressEnabled && FormsHost.FormsPlatform.Answers.IsEmpty);
+            });
             profile.UpdateProfileCommand.Execute(null);
             Until(() => Said(AppResources.ProfileUpdateSuccessfully));
             var user = Server<UserDTO>("api/v1/user/GetUserInfo", new { Sub = BobSub });
             Assert.Equal(("Robert", "0129876543", new DateTime(1988, 3, 3)), (user.FirstName, user.Phone, user.Birthday.Value.Date));
+            Assert.Equal(photo, Photo(user));
 
             profile.PopQrCodeCommand.Execute(null);
             var qr = (QrCodePopupPage)PopupNavigation.Instance.PopupStack.Last();
@@ -392,6 +405,12 @@ namespace VisitorUserApp.Tests
             using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
             var body = JsonConvert.SerializeObject(new { Email = email, Password = password, CompanyId = 12 });
             return client.PostAsync("api/v1/user/Login", new StringContent(body, Encoding.UTF8, "application/json")).Result.IsSuccessStatusCode;
+        }
+
+        static byte[] Photo(UserDTO user)
+        {
+            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
+            return client.GetByteArrayAsync("MyProfileImages/" + user.ProfileImageUrl).Result;
         }
 
         static T Server<T>(string path, object body = null)

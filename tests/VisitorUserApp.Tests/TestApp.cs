@@ -121,6 +121,25 @@ namespace VisitorUserApp.Tests
             Until(() => Application.Current.MainPage is TabbedPage && PageModel<VisitorUserApp.PageModel.RetailHomePageModel>() != null);
         }
 
+        /// <summary>The photo that the camera and gallery stand-in answers while the action runs (its setting names a new file).</summary>
+        public static byte[] WithPhoto(Action action)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "visitorapp-tests", Guid.NewGuid().ToString("N") + ".jpg");
+            var photo = Guid.NewGuid().ToByteArray();
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, photo);
+            Environment.SetEnvironmentVariable("MEDIA_PHOTO", path);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MEDIA_PHOTO", null);
+            }
+            return photo;
+        }
+
         public static void Answer(params object[] answers)
         {
             foreach (var answer in answers)

@@ -16,6 +16,7 @@ using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.Page.PopUp;
 using VisitorUserApp.PageModel;
 using VisitorUserApp.PageModel.Appointment;
+using VisitorUserApp.PageModel.Auth;
 using VisitorUserApp.PageModel.Booking;
 using VisitorUserApp.PageModel.Event;
 using VisitorUserApp.PageModel.Host;
@@ -337,10 +338,16 @@ namespace VisitorUserApp.Tests
         }
 
         /// <summary>The user takes the profile photo, through the app's own profile service.</summary>
+        /// <summary>The profile photo, taken through the profile's edit page.</summary>
         static void TakeSelfie()
         {
-            var users = FreshIOC.Container.Resolve<IUserService>();
-            Assert.True(users.UpdateUserProfileAsync(new UserDTO { FacePhoto = new MemoryStream(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }) }).Result);
+            var profile = Show<MyProfilePageModel>();
+            Until(() => profile.User != null);
+            profile.EditProfileCommand.Execute(null);
+            var edit = WaitFor<EditProfilePageModel>();
+            WithPhoto(() => edit.OpenCameraCommand.Execute(null));
+            edit.UpdateProfileCommand.Execute(null);
+            Until(() => Said("Profile updated successfully") && PageModel<MyProfilePageModel>() == profile);
         }
 
         /// <summary>Shows a page model's page as the application's page, in a navigation of its own.</summary>
