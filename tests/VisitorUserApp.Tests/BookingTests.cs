@@ -344,11 +344,16 @@ namespace VisitorUserApp.Tests
 
             rows[0].ApproveCommand.Execute(null);
             Until(() => manager.ApprovedAppointments.Count == 1);
-            // "Assign" approves at once too, as the row's command does.
+            // "Assign" lists the branch's staff; the one picked is assigned as the request is approved.
             manager.RequestAppointments.SelectMany(g => g).Single(r => r.Id == table).ApproveCommand.Execute(null);
-            Until(() => manager.ApprovedAppointments.SelectMany(g => g).Count() == 2);
+            var assign = WaitFor<AssignStaffPageModel>();
+            Until(() => assign.StaffList.Count == 2);
+            Assert.Equal(new[] { "Aina Rahman", "Ben Tan" }, assign.StaffList.Select(s => s.Name));
+            assign.SelectedStaff = assign.StaffList[0];
+            Until(() => PageModel<AppointmentManagerPageModel>() == manager && manager.ApprovedAppointments.SelectMany(g => g).Count() == 2);
+            Assert.Equal("Aina Rahman", manager.ApprovedAppointments.SelectMany(g => g).Single(r => r.Id == table).Staff.Name);
             Assert.Equal(AppointmentStatus.Approved, Booking(haircut).AppointmentStatus);
-            Assert.Equal(AppointmentStatus.Approved, Booking(table).AppointmentStatus);
+            Assert.Equal((AppointmentStatus.Approved, "Aina Rahman"), (Booking(table).AppointmentStatus, Booking(table).Staff.Name));
 
             manager.RequestAppointments.SelectMany(g => g).Single().DeclineCommand.Execute(null);
             Until(() => manager.RequestAppointments.Count == 0);
@@ -371,16 +376,6 @@ namespace VisitorUserApp.Tests
             var popup = (ClientProfilePopupPage)PopupNavigation.Instance.PopupStack.Last();
             Assert.Equal(new[] { "Bob", "+60122222223" }, new[] { popup.FindByName<Label>("lblName").Text, popup.FindByName<Label>("lblPhone").Text });
             PopupNavigation.Instance.PopAllAsync();
-
-            // Staff selection lists the branch's staff; picking one assigns nothing (the page model's command is empty).
-            manager.GoToStaffSelectionCommand.Execute(bob);
-            var assign = WaitFor<AssignStaffPageModel>();
-            Until(() => assign.StaffList.Count == 2);
-            Assert.Equal(new[] { "Aina Rahman", "Ben Tan" }, assign.StaffList.Select(s => s.Name));
-            assign.SelectedStaff = assign.StaffList[1];
-            assign.SelectStaffCommand.Execute(null);
-            Assert.Same(assign, PageModel<AssignStaffPageModel>());
-            Assert.Equal("Aina Rahman", Booking(haircut).Staff.Name);
         }
 
         [Fact]

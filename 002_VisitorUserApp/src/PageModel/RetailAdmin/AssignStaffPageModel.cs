@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using VisitorUserApp.Abstractions;
+using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.DTO.Company;
 using VisitorUserApp.PageModel.Appointment;
 using VisitorUserApp.ViewModel.Appointment;
@@ -68,10 +69,21 @@ namespace VisitorUserApp.PageModel.RetailAdmin
         }
 
         /// <summary>
-        /// Body is empty, so the command does nothing when invoked.
+        /// Approves the appointment with the picked staff member assigned, then returns to the
+        /// manager, which reloads its lists as it appears.
         /// </summary>
         private async Task SelectStaffAsync()
         {
+            if (PressEnabled)
+            {
+                PressEnabled = false;
+                AppointmentActionDTO dto = new AppointmentActionDTO { Status = AppointmentStatus.Approved, AppointmentId = _vm.Id, AssignedStaffId = SelectedStaff.Id.ToString() };
+                if (await _bookingService.ApproveOrRejectAppointment(dto))
+                {
+                    await CoreMethods.PopPageModel();
+                }
+                PressEnabled = true;
+            }
         }
 
         public override void Init(object initData)

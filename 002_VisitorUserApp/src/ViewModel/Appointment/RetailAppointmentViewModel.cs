@@ -69,7 +69,7 @@ namespace VisitorUserApp.ViewModel.Appointment
                                 if (appt.BindingContext is AppointmentManagerPageModel pm) {
                                     // An appointment without a staff member goes to staff
                                     // selection first instead of being approved directly.
-                                    if (this.Staff == null) {
+                                    if (string.IsNullOrEmpty(this.Staff?.Id)) {
                                         pm.GoToStaffSelectionCommand.Execute(this);
                                     } else {
                                         pm.ApproveAppointmentCommand.Execute(this);
