@@ -1,13 +1,15 @@
 // Stands in for the phone's Xamarin.Forms platform (what the Android head's Forms.Init and LoadApplication set
 // up): the platform services, the device, the system resources, a screen that shows the application's page (it
-// sends Appearing and Disappearing as pages come and go, as a phone does when it draws them), and the dialogs,
-// which it prints and answers from Answers.
+// sends Appearing and Disappearing as pages come and go, as a phone does when it draws them; it draws lists'
+// headers and footers and completes an animated push after the animation), and the dialogs, which it prints and
+// answers from Answers.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -160,6 +162,10 @@ namespace FormsHost
                     if (shownPage is IPageContainer<Page> && WatchedContainers.Add(shownPage))
                     {
                         shownPage.PropertyChanged += OnContainerPropertyChanged;
+                        if (shownPage is INavigationPageController navigation)
+                        {
+                            navigation.PushRequested += OnPushRequested;
+                        }
                     }
                 }
             }
@@ -170,6 +176,7 @@ namespace FormsHost
             foreach (var shownPage in pages)
             {
                 shownPage.IsPlatformEnabled = true;
+                AttachListHeadersAndFooters(shownPage);
                 foreach (var scrollView in shownPage.Descendants().OfType<ScrollView>())
                 {
                     scrollView.ScrollToRequested -= OnScrollToRequested;
@@ -185,6 +192,39 @@ namespace FormsHost
                 }
             }
         }
+
+        /// <summary>
+        /// As a phone's list renderer does when it draws a list: the header and footer views become the list's
+        /// children, so they take its binding context (lists inside them are drawn too).
+        /// </summary>
+        private static void AttachListHeadersAndFooters(Page page)
+        {
+            bool attached;
+            do
+            {
+                attached = false;
+                foreach (var list in page.Descendants().OfType<StructuredItemsView>().ToList())
+                {
+                    foreach (var view in new[] { list.Header, list.Footer }.OfType<View>().Where(v => v.Parent != list))
+                    {
+                        list.AddLogicalChild(view);
+                        attached = true;
+                    }
+                }
+            }
+            while (attached);
+        }
+
+        /// <summary>As on the phone, an animated push completes after the page's animation, not inside the caller.</summary>
+        private static void OnPushRequested(object sender, NavigationRequestedEventArgs e)
+        {
+            if (e.Animated)
+            {
+                e.Task = Task.Delay(AnimationMilliseconds).ContinueWith(t => true);
+            }
+        }
+
+        private const int AnimationMilliseconds = 250;
 
         /// <summary>As a phone's scroll view does: it moves to the asked position and says the scroll finished.</summary>
         private static void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)

@@ -162,7 +162,7 @@ namespace VisitorUserApp.Tests
             var registered = WaitFor<RegisteredAppPageModel>();
             Assert.Equal("bob@example.com", registered.Email);
             Assert.Equal(new[] { "Demo Salon & Cafe" }, registered.AppInfoList.Select(a => a.AppName));
-            Assert.Equal("", register.User.Email);
+            Until(() => register.User.Email == "");
 
             registered.LoginCommand.Execute(null);
             Assert.Equal("bob@example.com", WaitFor<LoginPageModel>().Email);

@@ -434,8 +434,7 @@ namespace VisitorUserApp.Tests
             // Today's slots load on appearing; tomorrow's are asked for after them.
             Until(() => date.ActionText != null);
             var shown = date.Timeslots;
-            date.SelectedDate = DateTime.Today.AddDays(1);
-            date.SelectDateCommand.Execute(null);
+            TapDay(DateTime.Today.AddDays(1));
             Until(() => date.Timeslots != shown && date.Timeslots.Count > 0 && date.Timeslots.All(t => t.Timeslot.Date == DateTime.Today.AddDays(1)));
             return again == null ? date.Timeslots.First(t => !t.IsLocked) : date.Timeslots.Single(t => t.Timeslot == again);
         }

@@ -207,7 +207,7 @@ namespace VisitorUserApp.Tests
             // Two redemptions today fall into one group, headed by today's date, before the older days.
             Answer(true);
             detail.RedeemCommand.Execute(null);
-            Until(() => loyalty.WalletUpdate);
+            Until(() => loyalty.WalletUpdate && loyalty.PressEnabled);
             Server<bool>("api/v1/loyalty/RedeemProduct", new { AppSub = AliceSub, LoyaltyProductId = 1 });
             loyalty.GoPointHistoryCommand.Execute(null);
             var history = WaitFor<LoyaltyPointHistoryPageModel>();
@@ -284,7 +284,8 @@ namespace VisitorUserApp.Tests
             SignInFresh(email, password);
             var home = WaitFor<RetailHomePageModel>();
             Until(() => home.LoyaltyVisibility && home.Point == Server<LoyaltyAppAccDTO>("api/v1/loyalty/GetAccountInfo", new { Sub = UserSub(email) }).AvailablePoint);
-            home.GoLoyaltyCommand.Execute(null);
+            // The points strip in the head of Home's list.
+            TapOn(AppResources.Points);
             return WaitFor<LoyaltyMainPageModel>();
         }
 

@@ -123,7 +123,7 @@ namespace VisitorUserApp.Tests
             Until(() => Said("You already select 2 item(s)"));
             Assert.Same(details, PageModel<FreebiesDetailsPageModel>());
             details.CoreMethods.PopPageModel();
-            Until(() => PageModel<FreebiesListPageModel>() == list);
+            Until(() => PageModel<FreebiesListPageModel>() == list && list.PressEnabled);
 
             // Tapping a chosen item again unselects it.
             Pick(list, "Tote Bag");
@@ -140,10 +140,11 @@ namespace VisitorUserApp.Tests
         [Fact]
         public void NearbyPromotionsListAndMapForThePhonesLocation()
         {
-            var home = SignInAt("alice@example.com", "Alice#2026", "3.139", "101.6869");
+            SignInAt("alice@example.com", "Alice#2026", "3.139", "101.6869");
             try
             {
-                home.SearchNearbyCommand.Execute(null);
+                // "Connect nearby", in the head of Home's list.
+                TapOn(Resources.Language.AppResources.ConnectNearby);
                 var nearby = WaitFor<NearbyPromoListPageModel>();
                 Until(() => nearby.Notices.Count == 2);
                 Assert.Equal(new[] { "New Latte Art", "Become a VIP" }, nearby.Notices.Select(n => n.Title));
@@ -273,7 +274,7 @@ namespace VisitorUserApp.Tests
         {
             list.SelectedFreebie = list.Freebies.First(f => f.Name == name);
             WaitFor<FreebiesDetailsPageModel>().SelectBookCommand.Execute(null);
-            Until(() => PageModel<FreebiesListPageModel>() == list);
+            Until(() => PageModel<FreebiesListPageModel>() == list && list.PressEnabled);
         }
 
         static System.Collections.Generic.List<norveVo88CallbackData> GatewayCallbacks()

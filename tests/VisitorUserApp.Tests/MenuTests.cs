@@ -121,17 +121,28 @@ namespace VisitorUserApp.Tests
             var cart = FillCartAndOpenIt();
             Assert.True(cart.InHouseDeliveryAvailable && cart.SelfPickupAvailable && cart.DineInOrderAvailable);
             Assert.EndsWith("31.50", cart.TotalPrice);
+            Assert.Contains(Shown.Descendants().OfType<Label>(), l => l.Text == cart.TotalPrice);
+
+            // A row opens its product at the row's quantity; back on the cart the same row opens again.
+            var rows = ((ShoppingCartPage)Shown)._ProductCollectionView;
+            for (var i = 0; i < 2; i++)
+            {
+                rows.SelectedItem = cart.Carts.First(c => c.Product.Name == "Latte");
+                var latte = WaitFor<ProductDetailPageModel>();
+                Until(() => latte.Quantity == 2);
+                latte.BackCommand.Execute(null);
+                Until(() => PageModel<ShoppingCartPageModel>() == cart && cart.PressEnabled && rows.SelectedItem == null);
+            }
 
             cart.CheckoutCommand.Execute(null);
             Until(() => Said(AppResources.PleaseSelectReceiveMethod));
-            cart.SelectDineInCommand.Execute(null);
+            TapOn(AppResources.DineIn);
             cart.CheckoutCommand.Execute(null);
 
             // Tomorrow's first free slot of the branch.
             var date = WaitFor<SelectAppointmentDatePageModel>();
             Until(() => date.ActionText != null);
-            date.SelectedDate = DateTime.Today.AddDays(1);
-            date.SelectDateCommand.Execute(null);
+            TapDay(DateTime.Today.AddDays(1));
             Until(() => date.Timeslots.Any(x => x.Timeslot.Date == DateTime.Today.AddDays(1)));
             var slot = date.Timeslots.First(x => !x.IsLocked);
             date.SelectedTimeSlot = slot;
@@ -369,8 +380,7 @@ namespace VisitorUserApp.Tests
         {
             var date = WaitFor<SelectAppointmentDatePageModel>();
             Until(() => date.ActionText != null);
-            date.SelectedDate = DateTime.Today.AddDays(1);
-            date.SelectDateCommand.Execute(null);
+            TapDay(DateTime.Today.AddDays(1));
             Until(() => date.Timeslots.Any(x => x.Timeslot.Date == DateTime.Today.AddDays(1)));
             date.SelectedTimeSlot = date.Timeslots.First(x => !x.IsLocked);
             var confirm = WaitFor<AppointmentConfirmationPageModel>();

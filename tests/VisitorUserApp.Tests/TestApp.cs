@@ -121,6 +121,31 @@ namespace VisitorUserApp.Tests
             Until(() => Application.Current.MainPage is TabbedPage && PageModel<VisitorUserApp.PageModel.RetailHomePageModel>() != null);
         }
 
+        /// <summary>A tap on a text on screen: the nearest view around it with a tap gesture runs that gesture's command.</summary>
+        public static void TapOn(string text) => TapOn(Shown, text);
+
+        public static void TapOn(Element root, string text)
+        {
+            Element element = root.Descendants().OfType<Label>().First(l => l.Text == text);
+            TapGestureRecognizer tap;
+            while ((tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()) == null)
+            {
+                element = element.Parent;
+            }
+            tap.Command.Execute(tap.CommandParameter);
+        }
+
+        /// <summary>A tap on a day of the calendar on screen, turning to the next month first when the day is in it.</summary>
+        public static void TapDay(DateTime day)
+        {
+            var calendar = Shown.Descendants().OfType<Xamarin.Plugin.Calendar.Controls.Calendar>().Single();
+            if (calendar.Month != day.Month)
+            {
+                calendar.NextMonthCommand.Execute(null);
+            }
+            TapOn(calendar, day.Day.ToString());
+        }
+
         /// <summary>The photo that the camera and gallery stand-in answers while the action runs (its setting names a new file).</summary>
         public static byte[] WithPhoto(Action action)
         {

@@ -163,8 +163,15 @@ namespace VisitorUserApp.Tests
             NoHealthDeclarationYet();
             SignInAs("alice@example.com", "Alice#2026");
 
-            // Without the profile photo the visit form does not open.
-            var list = Show<BookingListPageModel>();
+            // From the Building Home's "no appointment" card to the appointment tab; without the
+            // profile photo the visit form does not open.
+            var tabs = new FreshTabbedNavigationContainer(App.MAIN_CONTAINER_NAME);
+            tabs.AddTab<HomePageModel>("Home", null);
+            tabs.AddTab<BookingListPageModel>("Appointment", null);
+            Application.Current.MainPage = tabs;
+            Until(() => WaitFor<HomePageModel>().AppointmentEmptyViewVisibility);
+            TapOn("Book an appointment now");
+            var list = WaitFor<BookingListPageModel>();
             list.CreateAppointmentCommand.Execute(null);
             Until(() => Said("Please update profile photo first. This is for facial recognition door access purpose."));
             Assert.Same(list, PageModel<BookingListPageModel>());
@@ -417,11 +424,10 @@ namespace VisitorUserApp.Tests
             }
         }
 
-        /// <summary>Taps the visitor's request in the host's list.</summary>
+        /// <summary>Taps the visitor's request in the host's list: the list's selection runs the command.</summary>
         static HostAppointmentDetailPageModel OpenRequest(HostMainPageModel host, string visitor)
         {
             host.SelectedAppointmentRequest = host.AppointmentRequests.Single(r => r.VisitorName == visitor);
-            host.SelectAppointmentRequestCommand.Execute(null);
             return WaitFor<HostAppointmentDetailPageModel>();
         }
 
