@@ -263,8 +263,8 @@ namespace VisitorUserApp.Tests
             var edit = WaitFor<EditProductPageModel>();
             edit.AddQuantityCommand.Execute(null);
             edit.UpdateCommand.Execute(null);
-            Until(() => PageModel<RetailBookingDetailPageModel>() == detail);
-            Assert.Equal(new[] { "3|Latte|RM 36.00", "1|Butter Croissant|RM 7.50" }, DetailRows());
+            // The detail rebuilds its rows as it appears again.
+            Until(() => PageModel<RetailBookingDetailPageModel>() == detail && detail.PressEnabled && DetailRows().SequenceEqual(new[] { "3|Latte|RM 36.00", "1|Butter Croissant|RM 7.50" }));
             Assert.Equal("RM 43.50", detail.TotalPrice);
 
             // Down to 0 the button turns to a red Remove, and the line leaves the order.
@@ -454,7 +454,7 @@ namespace VisitorUserApp.Tests
 
         static List<string> DetailRows()
         {
-            return ((RetailBookingDetailPage)Shown)._serviceLayout.Children.Cast<Grid>()
+            return ((RetailBookingDetailPage)Shown)._serviceLayout.Children.ToArray().Cast<Grid>()
                 .Select(g => string.Join("|", g.Children.Select(c => (c as Label)?.Text ?? ((c as Frame)?.Content as Label)?.Text))).ToList();
         }
 

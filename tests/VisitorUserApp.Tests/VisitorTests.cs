@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -10,7 +9,6 @@ using Newtonsoft.Json;
 using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.DTO.Auth;
 using VisitorUserApp.DTO.Booking;
 using VisitorUserApp.Page.PopUp;
