@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using FreshMvvm;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using VisitorUserApp.Abstractions.Application;
@@ -316,7 +315,6 @@ namespace VisitorUserApp.Tests
             Assert.Null(Resolve<ISecurityTokenDataStore>().GetSecurityTokenAsync().Result);
         }
 
-        static T Resolve<T>() where T : class => FreshIOC.Container.Resolve<T>();
 
         static SettingsPageModel OpenAccountTab()
         {
@@ -411,15 +409,6 @@ namespace VisitorUserApp.Tests
         {
             using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
             return client.GetByteArrayAsync("MyProfileImages/" + user.ProfileImageUrl).Result;
-        }
-
-        static T Server<T>(string path, object body = null)
-        {
-            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
-            var response = body == null
-                ? client.GetAsync(path).Result
-                : client.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-            return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using FreshMvvm;
 using VisitorUserApp.Abstractions;
 using VisitorUserApp.Abstractions.Company;
 using VisitorUserApp.Abstractions.Data;
@@ -147,7 +146,7 @@ namespace VisitorUserApp.Tests
             date.SelectTimeslotCommand.Execute(null);
             Assert.Same(date, PageModel<SelectAppointmentDatePageModel>());
             var order = new List<ProductOrderDTO> { new ProductOrderDTO { ProductId = "201", Quantity = 1 } };
-            Assert.Equal(0, Task.Run(() => FreshIOC.Container.Resolve<IBookingService>().MakeRetailStaffAppointment(order, "1", slot.Timeslot.ToUniversalTime(), "")).Result);
+            Assert.Equal(0, Task.Run(() => Resolve<IBookingService>().MakeRetailStaffAppointment(order, "1", slot.Timeslot.ToUniversalTime(), "")).Result);
         }
 
         [Fact]
@@ -442,7 +441,7 @@ namespace VisitorUserApp.Tests
         /// <summary>Keeps these modules as the app's settings, as a company that has only these.</summary>
         static void UseModules(params string[] modules)
         {
-            Task.Run(() => FreshIOC.Container.Resolve<IApplicationDataStore>().SaveSettings(modules.ToList())).Wait();
+            Task.Run(() => Resolve<IApplicationDataStore>().SaveSettings(modules.ToList())).Wait();
         }
 
         static RetailBookingPageModel OpenBookings()
@@ -470,7 +469,7 @@ namespace VisitorUserApp.Tests
         {
             SaveBranch();
             var order = new List<ProductOrderDTO> { new ProductOrderDTO { ProductId = productId, Quantity = 1 } };
-            var id = Task.Run(() => FreshIOC.Container.Resolve<IBookingService>().MakeRetailStaffAppointment(order, staffId, start, "")).Result;
+            var id = Task.Run(() => Resolve<IBookingService>().MakeRetailStaffAppointment(order, staffId, start, "")).Result;
             Assert.True(id > 0);
             return id;
         }
@@ -487,19 +486,19 @@ namespace VisitorUserApp.Tests
                 GrandTotal = grandTotal,
                 Tax = grandTotal == 0 ? 0 : Math.Round(grandTotal / 1.06m * 0.06m, 2)
             };
-            var id = Task.Run(() => FreshIOC.Container.Resolve<IBookingService>().MakeRetailAppointment(dto)).Result;
+            var id = Task.Run(() => Resolve<IBookingService>().MakeRetailAppointment(dto)).Result;
             Assert.True(id > 0);
             return id;
         }
 
         static void SaveBranch()
         {
-            Task.Run(() => FreshIOC.Container.Resolve<ISecurityTokenDataStore>().SaveBranchInfo(new ShopViewModel { BranchId = "1" })).Wait();
+            Task.Run(() => Resolve<ISecurityTokenDataStore>().SaveBranchInfo(new ShopViewModel { BranchId = "1" })).Wait();
         }
 
         static RetailAppointmentDTO Booking(int id)
         {
-            return Task.Run(() => FreshIOC.Container.Resolve<IBookingService>().GetRetailAppointmentsDetailById(id)).Result;
+            return Task.Run(() => Resolve<IBookingService>().GetRetailAppointmentsDetailById(id)).Result;
         }
 
         /// <summary>What the branch's staff member does from her own phone: a call to the server as her.</summary>
@@ -528,7 +527,7 @@ namespace VisitorUserApp.Tests
 
         static List<RetailAppointmentDTO> Bookings()
         {
-            return Task.Run(() => FreshIOC.Container.Resolve<ICompanyService>().GetAppointmentByAppUser()).Result;
+            return Task.Run(() => Resolve<ICompanyService>().GetAppointmentByAppUser()).Result;
         }
     }
 }

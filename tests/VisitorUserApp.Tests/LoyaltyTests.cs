@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using FormsHost;
-using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using VisitorUserApp.Abstractions.PlatformSpecific;
 using VisitorUserApp.DTO.Company;
@@ -306,14 +303,6 @@ namespace VisitorUserApp.Tests
         {
             Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is QrCodePopupPage);
             return PopupNavigation.Instance.PopupStack.Last().FindByName<ZXingBarcodeImageView>("qrImage").BarcodeValue;
-        }
-
-        /// <summary>Asks the server stand-in over the route the app uses.</summary>
-        static T Server<T>(string route, object body)
-        {
-            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
-            var response = client.PostAsync(route, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-            return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
         }
     }
 }

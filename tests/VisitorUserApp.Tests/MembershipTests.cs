@@ -56,14 +56,14 @@ namespace VisitorUserApp.Tests
             Until(() => callbacks.Count == 1 && benefits.PressEnabled);
             Assert.Equal(NorveVo88PaymentCallbackAction.Cancelled, callbacks[0].Action);
             Assert.Same(benefits, PageModel<VIPBenefitsPageModel>());
-            Assert.Null(Service<IMembershipService>().GetMembershipAccount().Result);
+            Assert.Null(Resolve<IMembershipService>().GetMembershipAccount().Result);
 
             FormsHost.PaymentGatewayService.AnswerPaidOnce();
             benefits.JoinNowCommand.Execute(null);
             var success = WaitFor<MembershipPaymentSuccessfulPageModel>();
             Assert.Equal("VIP", success.Membership.Name);
             Assert.DoesNotContain(success.CurrentPage.Navigation.NavigationStack, p => p is Page.Membership.VIPBenefitsPage);
-            var account = Service<IMembershipService>().GetMembershipAccount().Result;
+            var account = Resolve<IMembershipService>().GetMembershipAccount().Result;
             Assert.False(account.FreebieClaimed);
             Assert.Equal(System.DateTime.UtcNow.Date.AddMonths(12), account.EndDate.ToUniversalTime().Date);
 
@@ -93,12 +93,12 @@ namespace VisitorUserApp.Tests
             var addresses = WaitFor<SelectDeliveryAddressPageModel>();
             Until(() => addresses.Addresses?.Count == 1);
             addresses.SelectAddressCommand.Execute(addresses.Addresses[0]);
-            Until(() => PageModel<FreebiesBookingConfirmationPageModel>() == confirm && confirm.LocationName == "OFFICE");
+            Until(() => PageModel<FreebiesBookingConfirmationPageModel>() == confirm && confirm.LocationName == "OFFICE" && confirm.PressEnabled);
             Answer(true);
             confirm.FinalizeOrderCommand.Execute(null);
             WaitFor<SuccessFreebiesBookingPageModel>();
             Assert.True(Said("Do you wish to proceed?"));
-            Assert.True(Service<IMembershipService>().GetMembershipAccount().Result.FreebieClaimed);
+            Assert.True(Resolve<IMembershipService>().GetMembershipAccount().Result.FreebieClaimed);
             // BackHomePageCommand is left out: it refreshes the card from its command while the tab's appearing
             // refreshes it too, and with no UI thread in the host the two rebuild the card at once.
         }
@@ -134,7 +134,7 @@ namespace VisitorUserApp.Tests
             var confirm = WaitFor<FreebiesBookingConfirmationPageModel>();
             confirm.FinalizeOrderCommand.Execute(null);
             Until(() => Said("Please select a delivery address"));
-            Assert.False(Service<IMembershipService>().GetMembershipAccount().Result.FreebieClaimed);
+            Assert.False(Resolve<IMembershipService>().GetMembershipAccount().Result.FreebieClaimed);
         }
 
         [Fact]
@@ -237,7 +237,7 @@ namespace VisitorUserApp.Tests
                 var notice = WaitFor<PromoBranchNoticeDetailPageModel>();
                 Assert.Equal("Haircut Week", notice.Notice.Title);
                 notice.BackCommand.Execute(null);
-                Until(() => PageModel<PromoBranchPageModel>() == branch);
+                Until(() => PageModel<PromoBranchPageModel>() == branch && branch.PressEnabled);
 
                 branch.GoToMenuCommand.Execute(null);
                 var menu = WaitFor<PromoBranchMenuPageModel>();
@@ -246,7 +246,7 @@ namespace VisitorUserApp.Tests
                 menu.SelectedService = service;
                 Assert.Equal(service.Name, WaitFor<PromoBranchProductDetailPageModel>().Product.Name);
                 PageModel<PromoBranchProductDetailPageModel>().BackCommand.Execute(null);
-                Until(() => PageModel<PromoBranchMenuPageModel>() == menu);
+                Until(() => PageModel<PromoBranchMenuPageModel>() == menu && menu.PressEnabled);
                 menu.BackCommand.Execute(null);
 
                 WaitFor<PromoBranchPageModel>().DownloadAppCommand.Execute(null);
@@ -284,7 +284,6 @@ namespace VisitorUserApp.Tests
             return callbacks;
         }
 
-        static T Service<T>() where T : class => FreshMvvm.FreshIOC.Container.Resolve<T>();
 
         static SettingsPageModel OpenAccount(string email, string password)
         {

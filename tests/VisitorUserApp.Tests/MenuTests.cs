@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json;
-using FreshMvvm;
 using VisitorUserApp.Abstractions.Application;
 using VisitorUserApp.Abstractions.Auth;
 using VisitorUserApp.Abstractions.Data;
@@ -357,7 +353,7 @@ namespace VisitorUserApp.Tests
         }
 
         /// <summary>The signed-in user's delivery addresses as the server holds them.</summary>
-        static List<UserAddressDTO> ServerAddresses() => FreshIOC.Container.Resolve<IUserService>().GetUserDeliveryAddress().Result;
+        static List<UserAddressDTO> ServerAddresses() => Resolve<IUserService>().GetUserDeliveryAddress().Result;
 
         /// <summary>
         /// Fills the cart, picks the receive method on the cart page, takes tomorrow's first free
@@ -392,13 +388,7 @@ namespace VisitorUserApp.Tests
         const string BobSub = "0b6f6a2e-2222-4c1e-9a11-000000000002";
 
         /// <summary>The user's current orders and bookings as the server holds them.</summary>
-        static List<RetailAppointmentDTO> Orders(string sub)
-        {
-            using var client = new HttpClient();
-            var body = new StringContent(JsonConvert.SerializeObject(new { Sub = sub }), Encoding.UTF8, "application/json");
-            var answer = client.PostAsync(ApiUrl + "api/v1/company/GetAppointmentByAppUser", body).Result;
-            return JsonConvert.DeserializeObject<List<RetailAppointmentDTO>>(answer.Content.ReadAsStringAsync().Result);
-        }
+        static List<RetailAppointmentDTO> Orders(string sub) => Server<List<RetailAppointmentDTO>>("api/v1/company/GetAppointmentByAppUser", new { Sub = sub });
 
         /// <summary>Adds two Lattes and a Butter Croissant of Demo Central and opens the cart.</summary>
         static ShoppingCartPageModel FillCartAndOpenIt()
@@ -413,7 +403,7 @@ namespace VisitorUserApp.Tests
             return cart;
         }
 
-        static ISecurityTokenDataStore Store() => FreshIOC.Container.Resolve<ISecurityTokenDataStore>();
+        static ISecurityTokenDataStore Store() => Resolve<ISecurityTokenDataStore>();
 
         /// <summary>Selects the Menu tab as a tap on it does, and waits for the page it leads to.</summary>
         static T OpenMenuTab<T>() where T : class
@@ -426,7 +416,7 @@ namespace VisitorUserApp.Tests
         /// <summary>The app's stored module list as the server gave it, less the named modules.</summary>
         static void SetModulesWithout(params string[] modules)
         {
-            var settings = FreshIOC.Container.Resolve<IApplicationDataStore>();
+            var settings = Resolve<IApplicationDataStore>();
             settings.SaveSettings(settings.GetSettings().Result.Except(modules).ToList()).Wait();
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using FormsHost;
-using FreshMvvm;
 using VisitorApi;
 using VisitorUserApp.Abstractions.Data;
 using VisitorUserApp.Page;
@@ -90,7 +89,7 @@ namespace VisitorUserApp.Tests
         public void GetItNowSwitchesToTheProductsBranchThenFillsTheCartOrOpensTheDatePage()
         {
             SignIn(Alice, AlicePassword);
-            var store = FreshIOC.Container.Resolve<ISecurityTokenDataStore>();
+            var store = Resolve<ISecurityTokenDataStore>();
 
             var latte = OpenNotice(WaitFor<RetailHomePageModel>(), "New Latte Art");
             Assert.True(latte.IsProductButtonShow);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -7,6 +9,8 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using FormsHost;
+using FreshMvvm;
+using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using VisitorUserApp.Host;
 using VisitorUserApp.PageModel.Auth;
@@ -80,6 +84,18 @@ namespace VisitorUserApp.Tests
         }
 
         public static Xamarin.Forms.Page Shown => FormsPlatform.ShownPage;
+
+        public static T Resolve<T>() where T : class => FreshIOC.Container.Resolve<T>();
+
+        /// <summary>Asks the server stand-in over a route the app uses: a GET without a body, else a POST of it.</summary>
+        public static T Server<T>(string path, object body = null)
+        {
+            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
+            var response = body == null
+                ? client.GetAsync(path).Result
+                : client.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
+            return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
+        }
 
         public static T PageModel<T>() where T : class => Shown?.BindingContext as T;
 

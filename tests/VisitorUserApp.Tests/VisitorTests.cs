@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using FormsHost;
 using FreshMvvm;
-using Newtonsoft.Json;
 using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -152,7 +149,7 @@ namespace VisitorUserApp.Tests
             Until(() => PageModel<HostMainPageModel>()?.AppointmentRequests.Count == 1);
             Assert.Equal("Interview", host.AppointmentRequests.Single().VisitReason);
             Assert.Equal(VisitStatus.Rejected, Visits(BobSub).Single().Status);
-            Assert.Contains(Post<List<NotificationDTO>>("api/v1/user/GetNotifications", new { Sub = BobSub }), n => n.Message == "Out of office that day");
+            Assert.Contains(Server<List<NotificationDTO>>("api/v1/user/GetNotifications", new { Sub = BobSub }), n => n.Message == "Out of office that day");
         }
 
         [Fact]
@@ -225,7 +222,7 @@ namespace VisitorUserApp.Tests
             var edit = WaitFor<EditAppointmentPageModel>();
             Assert.True(edit.UpdateButtonVisibility);
 
-            Assert.True(Post<bool>("api/v1/visit/HostDeclineRequest", new DeclineVisitDTO { VisitId = visit.Id.ToString(), HostSub = AinaSub, DeclineReason = "Not Available" }));
+            Assert.True(Server<bool>("api/v1/visit/HostDeclineRequest", new DeclineVisitDTO { VisitId = visit.Id.ToString(), HostSub = AinaSub, DeclineReason = "Not Available" }));
             edit.Remark = "Running late";
             edit.EditCommand.Execute(null);
             Until(() => Said("Alert: Fail to update visit") && edit.PressEnabled);
@@ -255,12 +252,12 @@ namespace VisitorUserApp.Tests
             Answer(true);
             detail.ConfirmCancelCommand.Execute(null);
             Until(() => Said("Success: Appointment decline"));
-            Assert.Contains(Post<List<NotificationDTO>>("api/v1/user/GetNotifications", new { Sub = BobSub }), n => n.Message == "Not Available");
+            Assert.Contains(Server<List<NotificationDTO>>("api/v1/user/GetNotifications", new { Sub = BobSub }), n => n.Message == "Not Available");
 
             // Alice cancels before the host confirms: the decline fails and the host stays on the request.
             Until(() => PageModel<HostMainPageModel>()?.AppointmentRequests.Count == 1);
             detail = OpenRequest(host, "Alice Lim");
-            Assert.True(Post<bool>("api/v1/visit/CancelVisit", new VisitCancelDTO { VisitId = detail.SelectedAppointmentRequest.Id, UserSub = AliceSub }));
+            Assert.True(Server<bool>("api/v1/visit/CancelVisit", new VisitCancelDTO { VisitId = detail.SelectedAppointmentRequest.Id, UserSub = AliceSub }));
             Answer(true);
             detail.ConfirmCancelCommand.Execute(null);
             Until(() => Said("Failed: Something went wrong.Please try again later."));
@@ -273,13 +270,13 @@ namespace VisitorUserApp.Tests
         {
             SignInAs("alice@example.com", "Alice#2026");
             TakeSelfie();
-            Assert.True(Post<bool>("api/v1/event/RegisterEvent", new RegisterEventDTO { EventId = 1, UserSub = AliceSub }));
+            Assert.True(Server<bool>("api/v1/event/RegisterEvent", new RegisterEventDTO { EventId = 1, UserSub = AliceSub }));
             var search = OpenEventSearch();
             search.GoEventDetailsCommand.Execute(2);
             var details = WaitFor<EventDetailsPageModel>();
 
             // Bob takes the one place of the yoga class first.
-            Assert.True(Post<bool>("api/v1/event/RegisterEvent", new RegisterEventDTO { EventId = 2, UserSub = BobSub }));
+            Assert.True(Server<bool>("api/v1/event/RegisterEvent", new RegisterEventDTO { EventId = 2, UserSub = BobSub }));
             details.RegisterEventCommand.Execute(null);
             Click(Popup<RegisterEventPopUpPage>(), "Yes");
             Until(() => Said("Alert: Fail to register event"));
@@ -289,7 +286,7 @@ namespace VisitorUserApp.Tests
             search.GoEventDetailsCommand.Execute(1);
             details = WaitFor<EventDetailsPageModel>();
             Assert.True(details.Event.IsRegEvent);
-            Assert.True(Post<bool>("api/v1/event/CancelEvent", new RegisterEventDTO { EventId = 1, UserSub = AliceSub }));
+            Assert.True(Server<bool>("api/v1/event/CancelEvent", new RegisterEventDTO { EventId = 1, UserSub = AliceSub }));
             details.UnRegisterEventCommand.Execute(null);
             Click(Popup<UnRegisterEventPopUpPage>(), "Yes");
             Until(() => Said("Alert: Fail to cancel event"));
@@ -399,7 +396,7 @@ namespace VisitorUserApp.Tests
         static void RequestVisitWithAina(string sub, string reason, DateTime from)
         {
             var visit = new VisitAppointmentDTO { VisitReason = reason, Hostname = "Aina Rahman", CompanyName = "Demo Central", DateTimeFrom = from.ToUniversalTime(), DateTimeTo = from.AddHours(1).ToUniversalTime() };
-            Assert.True(Post<bool>("api/v1/visit/RequestNewVisit", new AddVisitorDTO { UserSub = sub, CompanyId = "12", StaffId = "1", Visit = visit }));
+            Assert.True(Server<bool>("api/v1/visit/RequestNewVisit", new AddVisitorDTO { UserSub = sub, CompanyId = "12", StaffId = "1", Visit = visit }));
         }
 
         /// <summary>
@@ -464,21 +461,10 @@ namespace VisitorUserApp.Tests
         /// <summary>The server's list of Alice's visits (cancelled ones included), as the home page reads it.</summary>
         static List<VisitAppointmentDTO> Visits(string sub = AliceSub)
         {
-            return Post<BookingListDTO>("api/v1/door/GetAppointmentAndEventList", new { Sub = sub }).VisitAppointments;
+            return Server<BookingListDTO>("api/v1/door/GetAppointmentAndEventList", new { Sub = sub }).VisitAppointments;
         }
 
         /// <summary>The events the server holds Alice registered for.</summary>
-        static List<EventDTO> MyEvents()
-        {
-            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
-            return JsonConvert.DeserializeObject<List<EventDTO>>(client.GetStringAsync("api/v1/event/GetMyEvents?UserSub=" + AliceSub).Result);
-        }
-
-        static T Post<T>(string path, object body)
-        {
-            using var client = new HttpClient { BaseAddress = new Uri(ApiUrl) };
-            var response = client.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-            return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
-        }
+        static List<EventDTO> MyEvents() => Server<List<EventDTO>>("api/v1/event/GetMyEvents?UserSub=" + AliceSub);
     }
 }
