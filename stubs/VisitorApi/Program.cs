@@ -957,11 +957,4 @@ List<object> HostVisits(Req r, int status)
 Post("api/v1/visit/GetRequestVisitByStaff", r => HostVisits(r, 0));
 Post("api/v1/visit/GetApprovedVisitByStaff", r => HostVisits(r, 1));
 
-Post("api/v1/visit/AddVisitor", r =>
-{
-    var user = Caller(r, "UserSub");
-    var visit = S.Visits.FirstOrDefault(v => v.Id == r.Body.Int("VisitId"));
-    return user != null && visit != null;
-});
-
 app.Run();
