@@ -70,7 +70,7 @@ namespace VisitorUserApp.Tests
             terms.GoTermofServicePageCommand.Execute(null);
             Assert.StartsWith("Last modified", Content(WaitFor<TermsOfServicePageModel>()));
             PageModel<TermsOfServicePageModel>().BackCommand.Execute(null);
-            Until(() => PageModel<TermAndPolicyPageModel>() == terms && terms.PressEnabled);
+            Until(() => IsBack(terms));
 
             terms.GoPrivacyPolicyPageCommand.Execute(null);
             Assert.StartsWith("1.0 Introduction", Content(WaitFor<PrivacyPolicyPageModel>()));

@@ -82,7 +82,7 @@ namespace VisitorUserApp.Tests
             // the user gives up paying, which goes back to the service.
             Answer(true);
             confirm.ConfirmAppointmentCommand.Execute(null);
-            Until(() => Said("Are you sure to cancel this transaction?") && PageModel<ProductDetailPageModel>() == product);
+            Until(() => Said("Are you sure to cancel this transaction?") && IsBack(product));
             var booked = Bookings().Single(b => b.Staff?.Name == "Ben Tan");
             Assert.Equal(AppointmentStatus.Pending, booked.AppointmentStatus);
             Assert.Equal(slot.Timeslot.ToUniversalTime(), booked.StartTime.Value.ToUniversalTime());
@@ -251,7 +251,7 @@ namespace VisitorUserApp.Tests
             Assert.True(detail.CancelAvailable && detail.HostVisibility);
             Answer(true);
             detail.CancelAppointmentCommand.Execute(null);
-            Until(() => Said(AppResources.ConfirmCancel) && PageModel<RetailBookingPageModel>() == list);
+            Until(() => Said(AppResources.ConfirmCancel) && IsBack(list));
             Assert.Equal(AppointmentStatus.Cancelled, Booking(haircut).AppointmentStatus);
             Until(() => list.Appointments.Count == 1);
 
@@ -263,7 +263,7 @@ namespace VisitorUserApp.Tests
             edit.AddQuantityCommand.Execute(null);
             edit.UpdateCommand.Execute(null);
             // The detail rebuilds its rows as it appears again.
-            Until(() => PageModel<RetailBookingDetailPageModel>() == detail && detail.PressEnabled && DetailRows().SequenceEqual(new[] { "3|Latte|RM 36.00", "1|Butter Croissant|RM 7.50" }));
+            Until(() => IsBack(detail) && DetailRows().SequenceEqual(new[] { "3|Latte|RM 36.00", "1|Butter Croissant|RM 7.50" }));
             Assert.Equal("RM 43.50", detail.TotalPrice);
 
             // Down to 0 the button turns to a red Remove, and the line leaves the order.
@@ -272,7 +272,7 @@ namespace VisitorUserApp.Tests
             edit.DeductQuantityCommand.Execute(null);
             Assert.Equal("Remove", ((EditProductPage)Shown)._btnAction.Text);
             edit.UpdateCommand.Execute(null);
-            Until(() => PageModel<RetailBookingDetailPageModel>() == detail);
+            Until(() => IsBack(detail));
             var order = Booking(pickup);
             Assert.Equal(new[] { "Latte x3" }, order.Products.Select(p => $"{p.Name} x{p.BookedQuantity}"));
             Assert.Equal(33.39m + 12m - 7.5m, order.GrandTotal);
@@ -349,7 +349,7 @@ namespace VisitorUserApp.Tests
             Until(() => assign.StaffList.Count == 2);
             Assert.Equal(new[] { "Aina Rahman", "Ben Tan" }, assign.StaffList.Select(s => s.Name));
             assign.SelectedStaff = assign.StaffList[0];
-            Until(() => PageModel<AppointmentManagerPageModel>() == manager && manager.ApprovedAppointments.SelectMany(g => g).Count() == 2);
+            Until(() => IsBack(manager) && manager.ApprovedAppointments.SelectMany(g => g).Count() == 2);
             Assert.Equal("Aina Rahman", manager.ApprovedAppointments.SelectMany(g => g).Single(r => r.Id == table).Staff.Name);
             Assert.Equal(AppointmentStatus.Approved, Booking(haircut).AppointmentStatus);
             Assert.Equal((AppointmentStatus.Approved, "Aina Rahman"), (Booking(table).AppointmentStatus, Booking(table).Staff.Name));

@@ -77,7 +77,7 @@ namespace VisitorUserApp.Tests
             var detail = WaitFor<LoyaltyProductDetailPageModel>();
             Answer(true);
             detail.RedeemCommand.Execute(null);
-            Until(() => loyalty.WalletUpdate && PageModel<LoyaltyMainPageModel>() == loyalty);
+            Until(() => loyalty.WalletUpdate && IsBack(loyalty));
             Assert.True(Said(string.Format(AppResources.SureToRedeem, 250)));
             Until(() => loyalty.AvailablePoint == 300);
             Assert.Equal(300, Server<LoyaltyAppAccDTO>("api/v1/loyalty/GetAccountInfo", new { Sub = AliceSub }).AvailablePoint);

@@ -62,7 +62,7 @@ namespace VisitorUserApp.Tests
             benefits.JoinNowCommand.Execute(null);
             var success = WaitFor<MembershipPaymentSuccessfulPageModel>();
             Assert.Equal("VIP", success.Membership.Name);
-            Assert.DoesNotContain(success.CurrentPage.Navigation.NavigationStack, p => p is Page.Membership.VIPBenefitsPage);
+            Until(() => !success.CurrentPage.Navigation.NavigationStack.Any(p => p is Page.Membership.VIPBenefitsPage));
             var account = Resolve<IMembershipService>().GetMembershipAccount().Result;
             Assert.False(account.FreebieClaimed);
             Assert.Equal(System.DateTime.UtcNow.Date.AddMonths(12), account.EndDate.ToUniversalTime().Date);
@@ -93,7 +93,7 @@ namespace VisitorUserApp.Tests
             var addresses = WaitFor<SelectDeliveryAddressPageModel>();
             Until(() => addresses.Addresses?.Count == 1);
             addresses.SelectAddressCommand.Execute(addresses.Addresses[0]);
-            Until(() => PageModel<FreebiesBookingConfirmationPageModel>() == confirm && confirm.LocationName == "OFFICE" && confirm.PressEnabled);
+            Until(() => IsBack(confirm) && confirm.LocationName == "OFFICE");
             Answer(true);
             confirm.FinalizeOrderCommand.Execute(null);
             WaitFor<SuccessFreebiesBookingPageModel>();
@@ -123,7 +123,7 @@ namespace VisitorUserApp.Tests
             Until(() => Said("You already select 2 item(s)"));
             Assert.Same(details, PageModel<FreebiesDetailsPageModel>());
             details.CoreMethods.PopPageModel();
-            Until(() => PageModel<FreebiesListPageModel>() == list && list.PressEnabled);
+            Until(() => IsBack(list));
 
             // Tapping a chosen item again unselects it.
             Pick(list, "Tote Bag");
@@ -184,7 +184,7 @@ namespace VisitorUserApp.Tests
                 // Refreshing the list tells the user to allow location and closes the list.
                 nearby.GetNoticeCommand.Execute(null);
                 Until(() => Said(Resources.Language.AppResources.AllowLocation));
-                Until(() => PageModel<RetailHomePageModel>() == home);
+                Until(() => IsBack(home));
             }
             finally
             {
@@ -237,7 +237,7 @@ namespace VisitorUserApp.Tests
                 var notice = WaitFor<PromoBranchNoticeDetailPageModel>();
                 Assert.Equal("Haircut Week", notice.Notice.Title);
                 notice.BackCommand.Execute(null);
-                Until(() => PageModel<PromoBranchPageModel>() == branch && branch.PressEnabled);
+                Until(() => IsBack(branch));
 
                 branch.GoToMenuCommand.Execute(null);
                 var menu = WaitFor<PromoBranchMenuPageModel>();
@@ -246,7 +246,7 @@ namespace VisitorUserApp.Tests
                 menu.SelectedService = service;
                 Assert.Equal(service.Name, WaitFor<PromoBranchProductDetailPageModel>().Product.Name);
                 PageModel<PromoBranchProductDetailPageModel>().BackCommand.Execute(null);
-                Until(() => PageModel<PromoBranchMenuPageModel>() == menu && menu.PressEnabled);
+                Until(() => IsBack(menu));
                 menu.BackCommand.Execute(null);
 
                 WaitFor<PromoBranchPageModel>().DownloadAppCommand.Execute(null);
@@ -274,7 +274,7 @@ namespace VisitorUserApp.Tests
         {
             list.SelectedFreebie = list.Freebies.First(f => f.Name == name);
             WaitFor<FreebiesDetailsPageModel>().SelectBookCommand.Execute(null);
-            Until(() => PageModel<FreebiesListPageModel>() == list && list.PressEnabled);
+            Until(() => IsBack(list));
         }
 
         static System.Collections.Generic.List<norveVo88CallbackData> GatewayCallbacks()

@@ -127,7 +127,7 @@ namespace VisitorUserApp.Tests
                 var latte = WaitFor<ProductDetailPageModel>();
                 Until(() => latte.Quantity == 2);
                 latte.BackCommand.Execute(null);
-                Until(() => PageModel<ShoppingCartPageModel>() == cart && cart.PressEnabled && rows.SelectedItem == null);
+                Until(() => IsBack(cart) && rows.SelectedItem == null);
             }
 
             cart.CheckoutCommand.Execute(null);
@@ -190,7 +190,7 @@ namespace VisitorUserApp.Tests
             form.ShowCityCommand.Execute(null);
             Until(() => form.SelectedCity == "Shah Alam");
             form.SaveAddressCommand.Execute(null);
-            Until(() => addresses.Addresses.Count == 2 && Shown.BindingContext == addresses);
+            Until(() => addresses.Addresses.Count == 2 && IsBack(addresses));
             var office = ServerAddresses().Single(a => a.Label == "OFFICE");
             Assert.Equal(("8 JALAN KERJA", "40000", 12), (office.Address, office.PostalCode, office.CityId));
 
@@ -202,18 +202,18 @@ namespace VisitorUserApp.Tests
             form.ShowCityCommand.Execute(null);
             Until(() => form.SelectedCity == "Petaling Jaya");
             form.SaveAddressCommand.Execute(null);
-            Until(() => Shown.BindingContext == addresses && ServerAddresses().Single(a => a.Label == "OFFICE").CityId == 11);
+            Until(() => IsBack(addresses) && ServerAddresses().Single(a => a.Label == "OFFICE").CityId == 11);
 
             // Delete the old one.
             addresses.EditAddressCommand.Execute(addresses.Addresses.First(a => a.Label == "HOME"));
             form = WaitFor<AddDeliveryAddressPageModel>();
             Assert.True(form.RemoveVisibility);
             form.DeleteAddressCommand.Execute(null);
-            Until(() => Shown.BindingContext == addresses && addresses.Addresses.Count == 1);
+            Until(() => IsBack(addresses) && addresses.Addresses.Count == 1);
             Assert.Equal(new[] { "OFFICE" }, ServerAddresses().Select(a => a.Label));
 
             addresses.SelectAddressCommand.Execute(addresses.Addresses.Single());
-            Until(() => Shown.BindingContext == confirm && confirm.LocationName == "OFFICE");
+            Until(() => IsBack(confirm) && confirm.LocationName == "OFFICE");
         }
 
         [Fact]
@@ -241,7 +241,7 @@ namespace VisitorUserApp.Tests
             Until(() => vouchers.Vouchers.Count > 0);
             Assert.Equal(new[] { "ALICE5", "LOYAL15" }, vouchers.Vouchers.Select(v => v.Code).OrderBy(c => c));
             vouchers.SelectedVoucher = vouchers.Vouchers.First(v => v.Code == "LOYAL15");
-            Until(() => Shown.BindingContext == confirm && confirm.DiscountedValue == "-RM 4.72");
+            Until(() => IsBack(confirm) && confirm.DiscountedValue == "-RM 4.72");
             Until(() => confirm.GrandTotal == "RM 28.22");
 
             confirm.ConfirmAppointmentCommand.Execute(null);
@@ -263,7 +263,7 @@ namespace VisitorUserApp.Tests
             var addresses = WaitFor<SelectDeliveryAddressPageModel>();
             Until(() => addresses.Addresses.Count == 1);
             addresses.SelectAddressCommand.Execute(addresses.Addresses.Single());
-            Until(() => Shown.BindingContext == confirm && confirm.LocationName == "OFFICE");
+            Until(() => IsBack(confirm) && confirm.LocationName == "OFFICE");
             confirm.VoucherCode = "BOB8";
             confirm.ApplyVoucherCommand.Execute(null);
 

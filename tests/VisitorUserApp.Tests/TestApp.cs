@@ -99,15 +99,31 @@ namespace VisitorUserApp.Tests
 
         public static T PageModel<T>() where T : class => Shown?.BindingContext as T;
 
-        /// <summary>Waits for what an async command does in the background.</summary>
+        /// <summary>
+        /// Waits for what an async command does in the background. A condition that reads a list
+        /// while the app is still changing it (InvalidOperationException) is read again.
+        /// </summary>
         public static void Until(Func<bool> condition, int seconds = 20)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition())
+            InvalidOperationException midChange = null;
+            bool Holds()
+            {
+                try
+                {
+                    return condition();
+                }
+                catch (InvalidOperationException e)
+                {
+                    midChange = e;
+                    return false;
+                }
+            }
+            while (!Holds())
             {
                 if (DateTime.UtcNow > end)
                 {
-                    throw new TimeoutException($"gave up waiting; page shown: {Host.Start.Describe(Application.Current?.MainPage)}; dialogs: {string.Join(" | ", FormsPlatform.Shown)}");
+                    throw new TimeoutException($"gave up waiting; page shown: {Host.Start.Describe(Application.Current?.MainPage)}; dialogs: {string.Join(" | ", FormsPlatform.Shown)}", midChange);
                 }
                 Thread.Sleep(25);
             }
@@ -119,6 +135,9 @@ namespace VisitorUserApp.Tests
             Until(() => PageModel<T>() != null && (PageModel<T>() as PageModel.BasePageModel)?.PressEnabled != false);
             return PageModel<T>();
         }
+
+        /// <summary>Whether the page model's page is shown again and takes taps (its own navigation has completed).</summary>
+        public static bool IsBack(FreshBasePageModel pageModel) => Shown?.BindingContext == pageModel && (pageModel as PageModel.BasePageModel)?.PressEnabled != false;
 
         public static bool Said(string text) => FormsPlatform.Shown.Any(s => s.Contains(text));
 

@@ -339,7 +339,6 @@ namespace VisitorUserApp.Tests
             WaitFor<RetailHomePageModel>();
         }
 
-        /// <summary>The user takes the profile photo, through the app's own profile service.</summary>
         /// <summary>The profile photo, taken through the profile's edit page.</summary>
         static void TakeSelfie()
         {
@@ -349,7 +348,7 @@ namespace VisitorUserApp.Tests
             var edit = WaitFor<EditProfilePageModel>();
             WithPhoto(() => edit.OpenCameraCommand.Execute(null));
             edit.UpdateProfileCommand.Execute(null);
-            Until(() => Said("Profile updated successfully") && PageModel<MyProfilePageModel>() == profile);
+            Until(() => Said("Profile updated successfully") && IsBack(profile));
         }
 
         /// <summary>Shows a page model's page as the application's page, in a navigation of its own.</summary>
