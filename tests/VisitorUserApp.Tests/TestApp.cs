@@ -132,7 +132,7 @@ namespace VisitorUserApp.Tests
         /// <summary>Waits for the page model's page to be shown and to take taps (its last navigation has completed).</summary>
         public static T WaitFor<T>() where T : class
         {
-            Until(() => PageModel<T>() != null && (PageModel<T>() as PageModel.BasePageModel)?.PressEnabled != false);
+            Until(() => PageModel<T>() is FreshBasePageModel shown && IsBack(shown));
             return PageModel<T>();
         }
 
