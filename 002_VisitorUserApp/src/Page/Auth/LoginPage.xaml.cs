@@ -68,7 +68,7 @@ namespace VisitorUserApp.Page.Auth {
             }
             else
             {
-                Password.InputType = MaterialTextFieldInputType.Default;
+                Password.InputType = MaterialTextFieldInputType.Password;
                 PasswordIcon.IsVisible = false;
                 HidePasswordIcon.IsVisible = true;
                 PasswordIsShow = false;
