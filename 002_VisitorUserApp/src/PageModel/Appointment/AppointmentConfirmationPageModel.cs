@@ -624,7 +624,7 @@ namespace VisitorUserApp.PageModel.Appointment
                         newAppointmentId = newAppointment;
                     }
                 }
-                else
+                else if (newAppointmentId == 0)
                 {
                     // For pickup and delivery appointment
                     var deliveryAddressId = SelectedDeliveryAddress?.Id ?? 0;
@@ -664,12 +664,12 @@ namespace VisitorUserApp.PageModel.Appointment
                             var credential = await _paymentService.GetCompanyPaymentMethodList();
                             var user = await _userService.GetUserInfoAsync();
 
-                            CurrentPaymentMethod = credential.FirstOrDefault();
-                            if (CurrentPaymentMethod.PaymentMethodEnum == PaymentMethodEnum.pelnoRix)
+                            CurrentPaymentMethod = credential?.FirstOrDefault();
+                            if (CurrentPaymentMethod?.PaymentMethodEnum == PaymentMethodEnum.pelnoRix)
                             {
                                 await StartNorvevo88Payment(user, CurrentPaymentMethod);
                             }
-                            else if (CurrentPaymentMethod.PaymentMethodEnum == PaymentMethodEnum.Paytabs)
+                            else if (CurrentPaymentMethod?.PaymentMethodEnum == PaymentMethodEnum.Paytabs)
                             {
                                 await StartPaytabsPayment(user, CurrentPaymentMethod);
                             }
