@@ -351,10 +351,12 @@ namespace VisitorUserApp.PageModel.Appointment
         private async Task CancelAppointmentAsync()
         {
             // PressEnabled blocks a second tap while a request is in flight. It is set back to
-            // true only after the request finishes; if the service call throws, it stays false.
+            // true when the request finishes, even if the service call throws.
             if (PressEnabled)
             {
                 PressEnabled = false;
+                try
+                {
                 // The loading dialog closes when HideLoading runs and again when the using block
                 // disposes it, so both paths close it.
                 using (UserDialogs.Instance.Loading(AppResources.Loading))
@@ -378,7 +380,15 @@ namespace VisitorUserApp.PageModel.Appointment
                     }
                     UserDialogs.Instance.HideLoading();
                 }
-                PressEnabled = true;
+                }
+                catch (Exception)
+                {
+                    await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
+                }
+                finally
+                {
+                    PressEnabled = true;
+                }
             }
         }
 
@@ -390,6 +400,8 @@ namespace VisitorUserApp.PageModel.Appointment
             if (PressEnabled)
             {
                 PressEnabled = false;
+                try
+                {
                 using (UserDialogs.Instance.Loading(AppResources.Loading))
                 {
                     var dto = new EditVisitDTO();
@@ -426,7 +438,15 @@ namespace VisitorUserApp.PageModel.Appointment
                     }
                     UserDialogs.Instance.HideLoading();
                 }
-                PressEnabled = true;
+                }
+                catch (Exception)
+                {
+                    await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
+                }
+                finally
+                {
+                    PressEnabled = true;
+                }
             }
         }
 
