@@ -382,7 +382,7 @@ namespace VisitorUserApp.PageModel.Appointment
 
                 var result = await _companyService.GetServiceCrewAvailableDateTime(request);
 
-                // An empty reply leaves the previous slots and ActionText as they were.
+                // An empty reply clears the previous slots and shows the closed message.
                 if (result.Count > 0)
                 {
                     // Slots already in the past are dropped; if none remain, the text switches to
@@ -395,6 +395,11 @@ namespace VisitorUserApp.PageModel.Appointment
                     // A new collection is assigned rather than refilled, so the view rebinds
                     // through the Timeslots change notification.
                     Timeslots = new ObservableCollection<StaffAvailabilityResponse>(result);
+                }
+                else
+                {
+                    ActionText = AppResources.ShopClose;
+                    Timeslots = new ObservableCollection<StaffAvailabilityResponse>();
                 }
 
                 UserDialogs.Instance.HideLoading();
@@ -426,6 +431,11 @@ namespace VisitorUserApp.PageModel.Appointment
 
                     Timeslots.Clear();
                     Timeslots = new ObservableCollection<StaffAvailabilityResponse>(result);
+                }
+                else
+                {
+                    ActionText = AppResources.ShopClose;
+                    Timeslots = new ObservableCollection<StaffAvailabilityResponse>();
                 }
 
                 UserDialogs.Instance.HideLoading();
