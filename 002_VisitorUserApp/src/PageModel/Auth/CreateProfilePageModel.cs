@@ -372,9 +372,9 @@ namespace VisitorUserApp.PageModel.Auth
             {
                 PhotoSize = PhotoSize.Medium
             };
-            // Cancelling the picker gives null, which clears any photo picked before it, but the
-            // preview image is left showing.
-            User.FacePhotoMedia = await CrossMedia.Current.PickPhotoAsync(pickMediaOptions);
+            // Cancelling the picker gives null, which keeps any photo picked before it along with
+            // its preview image.
+            User.FacePhotoMedia = await CrossMedia.Current.PickPhotoAsync(pickMediaOptions) ?? User.FacePhotoMedia;
 
             if (User.FacePhotoMedia != null)
             {
@@ -456,8 +456,8 @@ namespace VisitorUserApp.PageModel.Auth
             };
 
             // Front camera with cropping allowed, as this is a selfie. Cancelling returns null and
-            // clears any photo taken or picked before.
-            User.FacePhotoMedia = await CrossMedia.Current.TakePhotoAsync(mediaOptions);
+            // keeps any photo taken or picked before.
+            User.FacePhotoMedia = await CrossMedia.Current.TakePhotoAsync(mediaOptions) ?? User.FacePhotoMedia;
 
             if (User.FacePhotoMedia != null)
             {
