@@ -78,18 +78,23 @@ namespace VisitorUserApp.PageModel.Booking
                 using (Acr.UserDialogs.UserDialogs.Instance.Loading(AppResources.Loading))
                 {
                     PressEnabled = false;
-                    if (await _userService.IsSelfiePhotoTaken())
+                    try
                     {
-                        // Opens in a new navigation stack rather than pushing onto the current
-                        // one.
-                        await CoreMethods.PushPageModelWithNewNavigation<Event.SearchEventPageModel>();
+                        if (await _userService.IsSelfiePhotoTaken())
+                        {
+                            // Opens in a new navigation stack rather than pushing onto the current
+                            // one.
+                            await CoreMethods.PushPageModelWithNewNavigation<Event.SearchEventPageModel>();
+                        }
+                        else
+                        {
+                            await CurrentPage.DisplayAlert(AppResources.Alert, "Please update profile photo first. This is for facial recognition door access purpose.", AppResources.OK);
+                        }
                     }
-                    else
+                    finally
                     {
-                        await CurrentPage.DisplayAlert(AppResources.Alert, "Please update profile photo first. This is for facial recognition door access purpose.", AppResources.OK);
+                        PressEnabled = true;
                     }
-
-                    PressEnabled = true;
                     // HideLoading is also called while the loading dialog's using block is still
                     // open.
                     UserDialogs.Instance.HideLoading();
@@ -109,16 +114,21 @@ namespace VisitorUserApp.PageModel.Booking
                 using (Acr.UserDialogs.UserDialogs.Instance.Loading(AppResources.Loading))
                 {
                     PressEnabled = false;
-                    if (await _userService.IsSelfiePhotoTaken())
+                    try
                     {
-                        await CoreMethods.PushPageModelWithNewNavigation<CreateAppointmentPageModel>();
+                        if (await _userService.IsSelfiePhotoTaken())
+                        {
+                            await CoreMethods.PushPageModelWithNewNavigation<CreateAppointmentPageModel>();
+                        }
+                        else
+                        {
+                            await CurrentPage.DisplayAlert(AppResources.Alert, "Please update profile photo first. This is for facial recognition door access purpose.", AppResources.OK);
+                        }
                     }
-                    else
+                    finally
                     {
-                        await CurrentPage.DisplayAlert(AppResources.Alert, "Please update profile photo first. This is for facial recognition door access purpose.", AppResources.OK);
+                        PressEnabled = true;
                     }
-
-                    PressEnabled = true;
                     UserDialogs.Instance.HideLoading();
                 }
             }
