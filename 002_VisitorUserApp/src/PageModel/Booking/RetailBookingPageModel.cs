@@ -321,11 +321,11 @@ namespace VisitorUserApp.PageModel.Booking
                     // e.g. "A,B," becomes "A,B". With no products the text stays null.
                     appointment.ServicesOrdered = appointment.ServicesOrdered.TrimEnd(',');
 
-                    // StartTime and EndTime are nullable on the item but are read with .Value
-                    // here, so an item missing either one throws and ends the whole load.
-                    appointment.StartTime = item.StartTime.Value;
+                    // StartTime and EndTime are nullable on the item; a missing one falls back to
+                    // the default value so the rest of the list still loads.
+                    appointment.StartTime = item.StartTime.GetValueOrDefault();
                     appointment.IsServiceProduct = item.Products.FirstOrDefault()?.ProductType == ProductType.ServiceProduct;
-                    appointment.EndTime = item.EndTime.Value;
+                    appointment.EndTime = item.EndTime.GetValueOrDefault();
 
                     appointment.Location = item.Location;
                     appointment.Remarks = item.Remarks;
