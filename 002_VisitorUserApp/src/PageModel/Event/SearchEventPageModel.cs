@@ -179,9 +179,9 @@ namespace VisitorUserApp.PageModel.Event
 
                 unregisteredModel.AddRange(registeredModel);
 
-                // Sorted by the first slot's start time; an event with no time slots makes
-                // FirstOrDefault return null and throws here.
-                foreach (var listItem in unregisteredModel.OrderBy(x => x.EventTimeSlots.FirstOrDefault().StartTime))
+                // Sorted by the first slot's start time; an event with no time slots sorts by the
+                // default start time.
+                foreach (var listItem in unregisteredModel.OrderBy(x => x.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault()))
                 {
                     // ImageUrl is the API base URL with the relative path appended as-is.
                     Events.Add(new EventViewModel
@@ -192,7 +192,7 @@ namespace VisitorUserApp.PageModel.Event
                         Description = listItem.Description,
                         FloorNumber = listItem.Floor,
                         RoomNumber = listItem.Room,
-                        FirstEventDateTimeFrom = listItem.EventTimeSlots.FirstOrDefault().StartTime,
+                        FirstEventDateTimeFrom = listItem.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault(),
                         EventDateTime = listItem.EventTimeSlots,
                         OrganiserName = listItem.EventOrganisers,
                         IsWifiProvided = listItem.IsWifiProvided,
