@@ -409,7 +409,7 @@ namespace VisitorUserApp.PageModel
             }
             catch(Exception e)
             {
-                await GetNoticeAsync();
+                Console.WriteLine(e.Message);
             }
            
         }
@@ -462,6 +462,7 @@ namespace VisitorUserApp.PageModel
         public async Task UpdateAppointmentByNotification()
         {
             HomeDataSource.Clear();
+            Events.Clear();
             var myAppointmentAndEvent = await _bookingService.GetAppointmentAndEventByUser();
             var myEvent = await _eventService.GetMyEvents();
 
@@ -470,7 +471,7 @@ namespace VisitorUserApp.PageModel
 
             foreach (var item in myEvent)
             {
-                myAppointmentAndEvent.EventAppointments.Add(new EventAppointmentDTO
+                myAppointmentAndEvent?.EventAppointments.Add(new EventAppointmentDTO
                 {
                     EventId = item.EventId,
                     Title = item.Title,
@@ -523,8 +524,11 @@ namespace VisitorUserApp.PageModel
             // RefreshHomeData messages. It is cleared only at the end of this method.
             if (IsRefreshing == true) return;
 
-                IsRefreshing = true;
+            IsRefreshing = true;
+            try
+            {
                 HomeDataSource.Clear();
+                Events.Clear();
                 // Notices are reloaded first. HomeDataSource is then rebuilt from scratch, because
                 // the empty-view methods only ever Add groups.
                 await GetNoticeAsync();
@@ -540,7 +544,7 @@ namespace VisitorUserApp.PageModel
                     // EventAppointments. This means the Events section and its empty-view flag
                     // include them. Each event needs at least one time slot, because StartTime is
                     // read from FirstOrDefault() of EventTimeSlots.
-                    myAppointmentAndEvent.EventAppointments.Add(new EventAppointmentDTO
+                    myAppointmentAndEvent?.EventAppointments.Add(new EventAppointmentDTO
                     {
                         EventId = item.EventId,
                         Title = item.Title,
@@ -589,7 +593,11 @@ namespace VisitorUserApp.PageModel
                 // A new collection is assigned so bindings see the whole rebuilt list in one
                 // property change.
                 HomeDatas = new ObservableCollection<HomeGroup>(HomeDataSource);
+            }
+            finally
+            {
                 IsRefreshing = false;
+            }
         }
         void HideAndShowEventEmptyView(BookingListDTO bookingList, List<HomeViewModel> homeModel)
         {
