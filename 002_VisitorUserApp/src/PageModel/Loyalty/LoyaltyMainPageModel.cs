@@ -265,15 +265,24 @@ namespace VisitorUserApp.PageModel.Loyalty
 
         /// <summary>
         /// Pull-to-refresh reloads the account info and products together, but not the QR code.
-        /// IsRefreshing is reset only after both finish. If either one throws, it is not reset.
+        /// IsRefreshing is reset after both finish, whether or not either one throws.
         /// </summary>
         private async Task RefreshAllAsync()
         {
-            var t1 = LoadAccInfo();
-            var t2 = LoadTopFiveProduct();
-            await Task.WhenAll(t1, t2);
-
-            IsRefreshing = false;
+            try
+            {
+                var t1 = LoadAccInfo();
+                var t2 = LoadTopFiveProduct();
+                await Task.WhenAll(t1, t2);
+            }
+            catch (Exception ex)
+            {
+                UserDialogs.Instance.Toast(new ToastConfig(ex.Message));
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         /// <summary>
@@ -364,9 +373,11 @@ namespace VisitorUserApp.PageModel.Loyalty
                     }
                 }
                 // Shows the lower of the normal and promotion prices, both cast to int. For
-                // example, 500 and 350 shows as 350. PromotionRedeemPoint.Value throws if the
-                // promotion price is null.
-                obj.Points = string.Format("{0:0}", Math.Min((int)product.RedeemPoint, (int)product.PromotionRedeemPoint.Value));
+                // example, 500 and 350 shows as 350. Without a promotion price, the normal price
+                // is shown.
+                obj.Points = string.Format("{0:0}", product.PromotionRedeemPoint.HasValue
+                    ? Math.Min((int)product.RedeemPoint, (int)product.PromotionRedeemPoint.Value)
+                    : (int)product.RedeemPoint);
                 obj.RedeemableLocation = product.RedeemableLocation;
                 obj.TNC = product.TNC;
                 // The end date uses a fixed "dd MMM yyyy" pattern, for example 05 Mar 2025, with
