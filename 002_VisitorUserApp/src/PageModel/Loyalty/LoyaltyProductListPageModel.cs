@@ -110,7 +110,7 @@ namespace VisitorUserApp.PageModel.Loyalty
                 // int first. For example, 200 and 150 gives "150". The detail page parses this
                 // string with int.TryParse, so it must stay a plain integer with no separators or
                 // text.
-                model.Points = $"{Math.Min((int)product.RedeemPoint, (int)product.PromotionRedeemPoint.Value):0}";
+                model.Points = $"{(product.PromotionRedeemPoint.HasValue ? Math.Min((int)product.RedeemPoint, (int)product.PromotionRedeemPoint.Value) : (int)product.RedeemPoint):0}";
                 model.RedeemableLocation = product.RedeemableLocation;
                 model.TNC = product.TNC;
                 model.ValidTill = "Valid till " + product.EndDate.ToString("dd MMM yyyy");
