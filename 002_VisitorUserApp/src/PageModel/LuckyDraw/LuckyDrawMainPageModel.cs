@@ -277,9 +277,8 @@ namespace VisitorUserApp.PageModel.LuckyDraw
 
 
         /// <summary>
-        /// Maps an angle in [0, 360) to a sector index. Each sector after the first starts 1 degree
-        /// late, so with 45-degree sectors an angle of 45.5 matches no sector and the method
-        /// returns null.
+        /// Maps an angle in [0, 360) to a sector index. Each sector covers its full slice from its
+        /// start angle, so with 45-degree sectors an angle of 45.5 matches the second sector.
         /// </summary>
         private LuckyDrawProductDTO GetSectorPrize(double degrees)
         {
@@ -288,10 +287,6 @@ namespace VisitorUserApp.PageModel.LuckyDraw
             for (int i = 0; i < WheelSectors.Count; i++)
             {
                 var sectorStart = SECTOR_DEGREE * i;
-                if (i != 0)
-                {
-                    sectorStart += 1;
-                }
                 var sectorEnd = SECTOR_DEGREE * (i + 1);
                 if (degrees >= sectorStart && degrees < sectorEnd)
                 {
