@@ -287,6 +287,7 @@ namespace VisitorUserApp.PageModel.Membership
             {
                 firstNavigation.RemovePage(firstNavigation.NavigationStack.FirstOrDefault(x => x is Page.Membership.MembershipPaymentSuccessfulPage));
             }
+            navigationStack = navigation.NavigationStack;
             if (navigationStack.Any(x => x is Page.Membership.VIPBenefitsPage))
             {
                 navigation.RemovePage(navigationStack.FirstOrDefault(x => x is Page.Membership.VIPBenefitsPage));
@@ -330,27 +331,36 @@ namespace VisitorUserApp.PageModel.Membership
         {
             if (!PressEnabled) return;
             PressEnabled = false;
-            // The list is cleared before the fetch so a refresh does not duplicate items.
-            FreebiesSource.Clear();
-            var list = await _memebershipService.GetFreebieProduct();
-            foreach (MembershipFreebieDTO item in list)
+            try
             {
-                FreebiesViewModel freebies = new FreebiesViewModel();
-                freebies.Id = item.Id;
-                // The service returns a relative image path, which is prefixed with the storage
-                // base address.
-                freebies.ImageUrl = $"https://storage.example/" + item.ImageUrl;
-                freebies.Name = item.Name;
-                freebies.ShortDesc = item.ShortDesc;
-                freebies.FullDesc = item.FullDesc;
-                FreebiesSource.Add(freebies);
+                // The list is cleared before the fetch so a refresh does not duplicate items.
+                FreebiesSource.Clear();
+                var list = await _memebershipService.GetFreebieProduct();
+                foreach (MembershipFreebieDTO item in list)
+                {
+                    FreebiesViewModel freebies = new FreebiesViewModel();
+                    freebies.Id = item.Id;
+                    // The service returns a relative image path, which is prefixed with the storage
+                    // base address.
+                    freebies.ImageUrl = $"https://storage.example/" + item.ImageUrl;
+                    freebies.Name = item.Name;
+                    freebies.ShortDesc = item.ShortDesc;
+                    freebies.FullDesc = item.FullDesc;
+                    FreebiesSource.Add(freebies);
+                }
+                // Items are shown sorted by name in descending order, e.g. "C", "B", "A".
+                Freebies = new ObservableCollection<FreebiesViewModel>(FreebiesSource.OrderByDescending(x => x.Name).ToList());
             }
-            // Items are shown sorted by name in descending order, e.g. "C", "B", "A".
-            Freebies = new ObservableCollection<FreebiesViewModel>(FreebiesSource.OrderByDescending(x => x.Name).ToList());
-            PressEnabled = true;
-            // Resets the pull-to-refresh indicator; if the fetch throws, PressEnabled stays false
-            // and later fetches are ignored.
-            IsRefreshing = false;
+            catch (Exception)
+            {
+                // A failed fetch leaves the list empty so the next appearance or refresh retries.
+            }
+            finally
+            {
+                PressEnabled = true;
+                // Resets the pull-to-refresh indicator whether or not the fetch succeeded.
+                IsRefreshing = false;
+            }
         }
 
         void UpdateQuantitySelected()
