@@ -160,8 +160,6 @@ namespace VisitorUserApp.PageModel.Membership
             _userService = userService;
             _paymentService = paymentService;
             JoinNowCommand = new Command(async () => await JoinNowAsync());
-
-            MessagingCenter.Subscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX", async (sender, args) => { await CallbackPelnorix(args); });
         }
         #endregion
 
@@ -211,25 +209,37 @@ namespace VisitorUserApp.PageModel.Membership
             }
             PressEnabled = false; //disabled , clicked 
 
-            var paymentMethods = await _paymentService.GetCompanyPaymentMethodList();
-            var payMethod = paymentMethods.FirstOrDefault();
-            if (payMethod != null)
+            try
             {
-                if (payMethod.PaymentMethodEnum == Enum.PaymentMethodEnum.pelnoRix)
+                var paymentMethods = await _paymentService.GetCompanyPaymentMethodList();
+                var payMethod = paymentMethods.FirstOrDefault();
+                if (payMethod != null)
                 {
-                    var signUpDto = new SignupMembershipDTO();
-                    signUpDto.AppSub = await _securityTokenDataStore.GetUserSubAsync();
-                    signUpDto.GrandTotal = decimal.Parse(Utils.GetMoneyValueOnly(this.Membership.SellingPrice));
-                    signUpDto.MembershipId = this.Membership.Id;
-                    this._newTransactionId = await _membershipService.AddNewSignUpTransaction(signUpDto);
-
-                    if (this._newTransactionId > 0)
+                    if (payMethod.PaymentMethodEnum == Enum.PaymentMethodEnum.pelnoRix)
                     {
-                        await StartNorvevo88Payment(payMethod, signUpDto.GrandTotal, this._newTransactionId);
+                        var signUpDto = new SignupMembershipDTO();
+                        signUpDto.AppSub = await _securityTokenDataStore.GetUserSubAsync();
+                        signUpDto.GrandTotal = decimal.Parse(Utils.GetMoneyValueOnly(this.Membership.SellingPrice));
+                        signUpDto.MembershipId = this.Membership.Id;
+                        this._newTransactionId = await _membershipService.AddNewSignUpTransaction(signUpDto);
+
+                        if (this._newTransactionId > 0)
+                        {
+                            MessagingCenter.Unsubscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX");
+                            MessagingCenter.Subscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX", async (sender, args) => { await CallbackPelnorix(args); });
+                            await StartNorvevo88Payment(payMethod, signUpDto.GrandTotal, this._newTransactionId);
+                        }
                     }
                 }
             }
-            PressEnabled = true; // enabled after clicked
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(string.Empty, ex.Message, AppResources.OK);
+            }
+            finally
+            {
+                PressEnabled = true; // enabled after clicked
+            }
         }
 
         private async Task StartNorvevo88Payment(CompanyPaymentMethodDTO paymentMethod, decimal total, int refId)
@@ -254,6 +264,7 @@ namespace VisitorUserApp.PageModel.Membership
 
         private async Task CallbackPelnorix(norveVo88CallbackData data)
         {
+            MessagingCenter.Unsubscribe<IiPay88PaymentService, norveVo88CallbackData>(this, "PELNORIX");
             switch (data.Action)
             {
                 case NorveVo88PaymentCallbackAction.Success:
