@@ -245,9 +245,19 @@ namespace VisitorUserApp.PageModel.Menu
             }
             // Stops a second tap from sending a second remove request while the first is awaited.
             PressEnabled = false;
-            await _userService.RemoveDeliveryAddress(SelectedAddress.Id);
-            await CoreMethods.PopPageModel(false, true);
-            PressEnabled = true;
+            try
+            {
+                await _userService.RemoveDeliveryAddress(SelectedAddress.Id);
+                await CoreMethods.PopPageModel(false, true);
+            }
+            catch (Exception ex)
+            {
+                await CurrentPage.DisplayAlert(Resources.Language.AppResources.Alert, ex.Message, Resources.Language.AppResources.OK);
+            }
+            finally
+            {
+                PressEnabled = true;
+            }
         }
 
         /// <summary>
@@ -340,6 +350,8 @@ namespace VisitorUserApp.PageModel.Menu
             // The sheets only set names, so the id is resolved here. Without this step, an edit
             // would send the CityId loaded in Init even after a new city was picked.
             await GetSelectedCityId();
+            if (CityId == 0)
+                return;
 
             UserAddressDTO model = new UserAddressDTO
             {
@@ -359,6 +371,7 @@ namespace VisitorUserApp.PageModel.Menu
         {
             // The state name must match exactly, while the city name is compared ignoring case
             // through ToLower.
+            CityId = 0;
             StateViewModel state = States.FirstOrDefault(x => x.StateName == SelectedState);
 
             if (state == null || state.Cities?.Count <= 0)
@@ -367,7 +380,14 @@ namespace VisitorUserApp.PageModel.Menu
                 return;
             }
 
-            CityId = state.Cities.FirstOrDefault(x => x.CityName.ToLower() == SelectedCity.ToLower()).CityId;
+            CityViewModel city = state.Cities.FirstOrDefault(x => x.CityName.ToLower() == SelectedCity.ToLower());
+            if (city == null)
+            {
+                await CurrentPage.DisplayAlert(Resources.Language.AppResources.Alert, "Please choose a city", Resources.Language.AppResources.OK);
+                return;
+            }
+
+            CityId = city.CityId;
         }
 
         async Task AddNewAddress()
@@ -403,6 +423,8 @@ namespace VisitorUserApp.PageModel.Menu
             }
 
             await GetSelectedCityId();
+            if (CityId == 0)
+                return;
 
 
             // A new address sends the label and address in upper case, while an edit sends them as
