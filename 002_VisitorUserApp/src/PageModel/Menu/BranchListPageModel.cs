@@ -370,6 +370,15 @@ namespace VisitorUserApp.PageModel.Menu
                 }
                 else
                 {
+                    // Before today's opening time-of-day the branch is shown as closed, with
+                    // today's hours as the message.
+                    if (TimeSpan.Compare(item.OperatingHoursFrom.Value.TimeOfDay, DateTime.Now.TimeOfDay) > 0)
+                    {
+                        item.OperatingMessage = string.Format(AppResources.OperatingHours, item.OperatingHoursFrom.Value.ToString("hh mm tt") + " - " + item.OperatingHoursTo.Value.ToString("hh mm tt"));
+                        item.Status = ShopStatus.Closed;
+                        continue;
+                    }
+
                     // Open status and the hours message are set only when both values share a
                     // calendar date. Otherwise the item keeps whatever Status and OperatingMessage
                     // it had when it was built.
