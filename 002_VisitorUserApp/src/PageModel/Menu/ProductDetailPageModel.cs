@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -328,8 +329,8 @@ namespace VisitorUserApp.PageModel.Menu
                         var getlngval = data[1];
                         if (!string.IsNullOrEmpty(getlatval) && !string.IsNullOrEmpty(getlngval))
                         {
-                            double latval = double.Parse(getlatval);
-                            double lngval = double.Parse(getlngval);
+                            double latval = double.Parse(getlatval, CultureInfo.InvariantCulture);
+                            double lngval = double.Parse(getlngval, CultureInfo.InvariantCulture);
                             var location = new Location(latval,lngval);
                             var options = new MapLaunchOptions { NavigationMode = Xamarin.Essentials.NavigationMode.Default, Name = "" };
 
