@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -363,7 +364,7 @@ namespace VisitorUserApp.PageModel.Menu
                 // as a decimal, then multiplied by its quantity. For example, two items at 12.50
                 // and one at 3.00 give 28.00. decimal.Parse throws on text it cannot read, and
                 // this handler has no catch around it.
-                var _totalPrice = Carts.Sum(x => (decimal.Parse(Utils.GetMoneyValueOnly(x.Product.SellingPrice))*x.Quantity));
+                var _totalPrice = Carts.Sum(x => (decimal.Parse(Utils.GetMoneyValueOnly(x.Product.SellingPrice), CultureInfo.InvariantCulture)*x.Quantity));
                 TotalPrice = $"{AppResources.Total} : {Utils.GetCurrencyCode()} {_totalPrice}";
                 foreach (var item in Carts)
                 {
