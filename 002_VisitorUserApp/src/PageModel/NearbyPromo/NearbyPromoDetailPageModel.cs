@@ -168,7 +168,14 @@ namespace VisitorUserApp.PageModel.NearbyPromo
         /// </summary>
         async Task OpenExternalApp(string uri)
         {
-            await Browser.OpenAsync(new Uri(uri), BrowserLaunchMode.SystemPreferred);
+            try
+            {
+                await Browser.OpenAsync(new Uri(uri), BrowserLaunchMode.SystemPreferred);
+            }
+            catch (Exception)
+            {
+                // uri not supported, do nothing
+            }
         }
 
         async Task TapEmailAsync(string email)
