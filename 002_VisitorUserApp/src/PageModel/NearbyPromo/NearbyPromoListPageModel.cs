@@ -39,8 +39,8 @@ namespace VisitorUserApp.PageModel.NearbyPromo
         }
 
         /// <summary>
-        /// Created once per instance and cancelled when the view disappears, so a location request
-        /// started on a later appearance gets an already cancelled token.
+        /// Cancelled when the view disappears and replaced before the next location request, so a
+        /// later request gets a live token.
         /// </summary>
         private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
 
@@ -208,7 +208,7 @@ namespace VisitorUserApp.PageModel.NearbyPromo
 
             // Guards against a second push while the first navigation is still in progress.
             if (IsPressed) return;
-            PressEnabled = true;
+            IsPressed = true;
 
             //store selected Notice and push
             await CoreMethods.PushPageModel<NearbyPromoDetailPageModel>(SelectedNotice);
@@ -217,7 +217,7 @@ namespace VisitorUserApp.PageModel.NearbyPromo
             //clear selected notice
             SelectedNotice = null;
 
-            PressEnabled = false;
+            IsPressed = false;
         }
 
 
@@ -249,6 +249,10 @@ namespace VisitorUserApp.PageModel.NearbyPromo
                 await CurrentPage.DisplayAlert(AppResources.Alert, AppResources.AllowLocation, AppResources.OK);
                 await CoreMethods.PopPageModel(false, true);
                 return;
+            }
+            if (_cancellationTokenSource == null || _cancellationTokenSource.IsCancellationRequested)
+            {
+                _cancellationTokenSource = new CancellationTokenSource();
             }
             _currentLocation = await Utils.GetCurrentLocation(_cancellationTokenSource);
             if (_currentLocation == null)
