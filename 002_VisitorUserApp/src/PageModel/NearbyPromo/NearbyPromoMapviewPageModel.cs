@@ -45,9 +45,8 @@ namespace VisitorUserApp.PageModel.NearbyPromo
 
             if (map == null) return;
 
-            // Null-propagation makes a missing location false; a latitude of zero or below (the
-            // equator or southern hemisphere) also skips centring and pins.
-            if (_vm.CurrentLocation?.Latitude > 0)
+            // A missing location skips centring and pins.
+            if (_vm.CurrentLocation != null)
             {
                 // 0.01 degrees of latitude and longitude, roughly 1.1 km north to south.
                 MapSpan span = new MapSpan(new Position(_vm.CurrentLocation.Latitude, _vm.CurrentLocation.Longitude), 0.01, 0.01);
