@@ -128,20 +128,27 @@ namespace VisitorUserApp.PageModel.NearbyPromo
         public PromoBranchNoticeDetailPageModel() : base()
         {
             ShareCommand = new Command(async () => await ShareAsync());
-            // ToString on a null CommandParameter throws inside the lambda, before the wrapped
-            // method's try block is reached.
-            TapWebsiteCommand = new Command<object>(async (uri) => await TapWebsiteAsync(uri.ToString()));
+            // For the phone, email and external-app commands, ToString on a null CommandParameter
+            // throws inside the lambda, before the wrapped method's try block is reached.
+            TapWebsiteCommand = new Command<object>(async (uri) => await TapWebsiteAsync(uri?.ToString()));
             TapPhoneCommand = new Command<object>(async (hp) => await TapPhoneAsync(hp.ToString()));
             TapEmailCommand = new Command<object>(async (email) => await TapEmailAsync(email.ToString()));
             OpenExternalAppCommand = new Command<object>(async (uri) => await OpenExternalApp(uri.ToString()));
-            // Unlike the other commands, a null parameter is passed on here, so NavigationAsync's
+            // As with the website command, a null parameter is passed on here, so NavigationAsync's
             // try block absorbs the resulting exception instead of the lambda.
             NavigationCommand = new Command<object>(async (latlng) => await NavigationAsync(latlng?.ToString()));
         }
 
         private async Task OpenExternalApp(string uri)
         {
-            await Browser.OpenAsync(new System.Uri(uri), BrowserLaunchMode.SystemPreferred);
+            try
+            {
+                await Browser.OpenAsync(new System.Uri(uri), BrowserLaunchMode.SystemPreferred);
+            }
+            catch (Exception ex)
+            {
+
+            }
         }
 
         /// <summary>
@@ -165,8 +172,8 @@ namespace VisitorUserApp.PageModel.NearbyPromo
                         var lngstr = latlngs[1];
                         if (!string.IsNullOrEmpty(latstr) && !string.IsNullOrEmpty(lngstr))
                         {
-                            var lat = double.Parse(latstr);
-                            var lng = double.Parse(lngstr);
+                            var lat = double.Parse(latstr, System.Globalization.CultureInfo.InvariantCulture);
+                            var lng = double.Parse(lngstr, System.Globalization.CultureInfo.InvariantCulture);
                             var location = new Xamarin.Essentials.Location(lat, lng);
                             var options = new MapLaunchOptions
                             {
