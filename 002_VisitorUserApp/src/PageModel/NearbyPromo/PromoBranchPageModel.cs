@@ -277,6 +277,8 @@ namespace VisitorUserApp.PageModel.NearbyPromo
                 // Keeps the pull-to-refresh indicator in step with the load, and resets it at the
                 // end.
                 IsNoticeRefreshing = true;
+                try
+                {
                 Notices.Clear();
                 List<NoticeViewModel> noticeViewModels = await _noticeService.GetNoticeByCompanyBranch(_branchId);
 
@@ -309,7 +311,15 @@ namespace VisitorUserApp.PageModel.NearbyPromo
                 Notices = new System.Collections.ObjectModel.ObservableCollection<NoticeViewModel>(noticeViewModels);
 
                 UserDialogs.Instance.HideLoading();
-                IsNoticeRefreshing = false;
+                }
+                catch (Exception)
+                {
+                    // A failed fetch leaves the list empty.
+                }
+                finally
+                {
+                    IsNoticeRefreshing = false;
+                }
             }
         }
     }
