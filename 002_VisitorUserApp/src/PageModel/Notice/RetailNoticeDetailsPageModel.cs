@@ -3,6 +3,7 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -458,10 +459,10 @@ namespace VisitorUserApp.PageModel.Notice
                         var lng = splitted[1];
                         if (!string.IsNullOrEmpty(lat) && !string.IsNullOrEmpty(lng))
                         {
-                            // double.Parse uses the current culture. Any parse or launch failure
+                            // double.Parse uses the invariant culture. Any parse or launch failure
                             // is swallowed by the catch, so the tap just has no effect.
-                            var doubleLat = double.Parse(lat);
-                            var doubleLng = double.Parse(lng);
+                            var doubleLat = double.Parse(lat, CultureInfo.InvariantCulture);
+                            var doubleLng = double.Parse(lng, CultureInfo.InvariantCulture);
 
                             var location = new Location(doubleLat, doubleLng);
                             var options = new MapLaunchOptions { NavigationMode = NavigationMode.Default, Name = "" };
