@@ -303,6 +303,8 @@ namespace VisitorUserApp.PageModel.Notification
             if (PressEnabled)
             {
                 PressEnabled = false;
+                try
+                {
                 // Cleared before the fetch, so the old rows are dropped even if the new list comes
                 // back empty.
                 NotificationSource.Clear();
@@ -333,9 +335,16 @@ namespace VisitorUserApp.PageModel.Notification
                 // A new collection is assigned instead of editing the old one, so the list gets
                 // one change notice in newest-first order.
                 Notifications = new ObservableCollection<NotificationViewModel>(NotificationSource.OrderByDescending(x => x.NotificationDateTime).ToList());
-
+                }
+                catch (Exception)
+                {
+                    // The shown list stays as it is until the next refresh succeeds.
+                }
+                finally
+                {
                 PressEnabled = true;
                 IsRefreshing = false;
+                }
             }
         }
 
