@@ -121,8 +121,8 @@ namespace VisitorUserApp.Services
         }
 
         /// <summary>
-        /// The network error is shown but the update is still sent. The response status and body
-        /// are not examined, so failures are not reported to the caller.
+        /// The network error is shown but the update is still sent. A non-success response shows
+        /// the raw response body in an alert.
         /// </summary>
         public async Task UpdateAppointmentPaymentStatus(UpdateAppointmentPaymentDTO dto)
         {
@@ -136,6 +136,10 @@ namespace VisitorUserApp.Services
             var content = new StringContent(JsonConvert.SerializeObject(dto), Encoding.UTF8, System.Net.Mime.MediaTypeNames.Application.Json);
             var response = await httpClient.PostAsync("api/v1/payment/UpdateAppointmentPaymentStatus", content);
             var body = await response.Content.ReadAsStringAsync();
+            if (!response.IsSuccessStatusCode)
+            {
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", body, "OK");
+            }
         }
     }
 }
