@@ -100,7 +100,7 @@ namespace VisitorUserApp.Droid.CustomRenderer
             {
                 // The handler is detached while Rating is set, so this update does not call
                 // OnRatingChanged back. It is then reattached unless the bar is read-only.
-                RegisterEvents(false);
+                RegisterEvents(true);
 
                 ratingBar.Rating = element.Rating;
 
