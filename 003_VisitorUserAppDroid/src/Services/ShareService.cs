@@ -31,7 +31,7 @@ namespace VisitorUserApp.Droid.Services
             intent.SetType("image/png");
            
             var imageLoader = new ImageLoaderSourceHandler();
-            var bitmap = await imageLoader.LoadImageAsync(source, this);
+            var bitmap = await imageLoader.LoadImageAsync(source, CurrentContext);
             
             // If the image cannot be loaded, nothing is shared and no chooser opens.
             if (bitmap == null)
