@@ -244,9 +244,8 @@ namespace VisitorUserApp.PageModel.Auth
                 RotateImage = false
             };
 
-            // A cancelled capture sets _facePhotoMedia to null, so a retake that is cancelled
-            // drops the earlier photo from the update while the old preview still shows.
-            _facePhotoMedia = await CrossMedia.Current.TakePhotoAsync(mediaOptions);
+            // A cancelled capture gives null, which keeps the earlier photo and its preview.
+            _facePhotoMedia = await CrossMedia.Current.TakePhotoAsync(mediaOptions) ?? _facePhotoMedia;
 
             if (_facePhotoMedia != null)
             {

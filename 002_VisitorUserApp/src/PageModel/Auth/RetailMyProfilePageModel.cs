@@ -435,7 +435,7 @@ namespace VisitorUserApp.PageModel.Auth
 
             var selectedImage = await CrossMedia.Current.PickPhotoAsync(pickMediaOptions);
 
-            _facePhotoMedia = selectedImage;
+            _facePhotoMedia = selectedImage ?? _facePhotoMedia;
 
             if (_facePhotoMedia != null)
             {
@@ -493,7 +493,7 @@ namespace VisitorUserApp.PageModel.Auth
                 RotateImage = false
             });
 
-            _facePhotoMedia = file;
+            _facePhotoMedia = file ?? _facePhotoMedia;
 
 
             if (_facePhotoMedia != null)
