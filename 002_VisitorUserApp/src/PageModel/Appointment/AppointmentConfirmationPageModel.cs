@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -1167,7 +1168,7 @@ namespace VisitorUserApp.PageModel.Appointment
             labelName.HorizontalTextAlignment = TextAlignment.Start;
 
             // 4. Price column
-            decimal rowPrice = decimal.Parse(Utils.GetMoneyValueOnly(vm.SellingPrice)) * vm.SelectedQuantity;
+            decimal rowPrice = decimal.Parse(Utils.GetMoneyValueOnly(vm.SellingPrice), CultureInfo.InvariantCulture) * vm.SelectedQuantity;
             _dTotalPrice += rowPrice;
             TotalPrice = Utils.GetCurrencyCode() + " " + _dTotalPrice.ToString("N");
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
@@ -329,7 +330,7 @@ namespace VisitorUserApp.PageModel.Booking
                 // Subtotal is the unit price times the selected quantity, summed over all
                 // products. For example, 2 × 12.50 plus 1 × 5.00 gives 30.00.
                 var subTotal = Appointment.Products.Sum(x =>
-                    decimal.Parse(Utils.GetMoneyValueOnly(x.SellingPrice)) * x.SelectedQuantity);
+                    decimal.Parse(Utils.GetMoneyValueOnly(x.SellingPrice), CultureInfo.InvariantCulture) * x.SelectedQuantity);
 
                 // Tax is the subtotal times the configured rate, rounded to 2 decimals. For
                 // example, a subtotal of 30.00 with a rate of 0.06 gives 1.80.
@@ -436,7 +437,7 @@ namespace VisitorUserApp.PageModel.Booking
 
             var amountLabel = new Label
             {
-                Text = $"{Utils.GetCurrencyCode()} {decimal.Parse(Utils.GetMoneyValueOnly(vm.SellingPrice)) * vm.SelectedQuantity}",
+                Text = $"{Utils.GetCurrencyCode()} {decimal.Parse(Utils.GetMoneyValueOnly(vm.SellingPrice), CultureInfo.InvariantCulture) * vm.SelectedQuantity}",
                 TextColor = Utils.GetMyTextColor(),
                 FontFamily = "RegularPoppins",
                 FontSize = 17,

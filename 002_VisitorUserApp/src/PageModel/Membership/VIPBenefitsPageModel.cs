@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -219,7 +220,7 @@ namespace VisitorUserApp.PageModel.Membership
                     {
                         var signUpDto = new SignupMembershipDTO();
                         signUpDto.AppSub = await _securityTokenDataStore.GetUserSubAsync();
-                        signUpDto.GrandTotal = decimal.Parse(Utils.GetMoneyValueOnly(this.Membership.SellingPrice));
+                        signUpDto.GrandTotal = decimal.Parse(Utils.GetMoneyValueOnly(this.Membership.SellingPrice), CultureInfo.InvariantCulture);
                         signUpDto.MembershipId = this.Membership.Id;
                         this._newTransactionId = await _membershipService.AddNewSignUpTransaction(signUpDto);
 
