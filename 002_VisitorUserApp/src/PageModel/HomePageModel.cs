@@ -475,7 +475,7 @@ namespace VisitorUserApp.PageModel
                 {
                     EventId = item.EventId,
                     Title = item.Title,
-                    FirstEventDateTimeFrom = item.EventTimeSlots.FirstOrDefault().StartTime,
+                    FirstEventDateTimeFrom = item.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault(),
                     Status = item.Status
                 });
 
@@ -487,7 +487,7 @@ namespace VisitorUserApp.PageModel
                     Description = item.Description,
                     FloorNumber = item.Floor,
                     RoomNumber = item.Room,
-                    FirstEventDateTimeFrom = item.EventTimeSlots.FirstOrDefault().StartTime,
+                    FirstEventDateTimeFrom = item.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault(),
                     EventDateTime = item.EventTimeSlots,
                     OrganiserName = item.EventOrganisers,
                     IsWifiProvided = item.IsWifiProvided,
@@ -542,13 +542,12 @@ namespace VisitorUserApp.PageModel
                 {
                     // Events from GetMyEvents are appended to the booking result's
                     // EventAppointments. This means the Events section and its empty-view flag
-                    // include them. Each event needs at least one time slot, because StartTime is
-                    // read from FirstOrDefault() of EventTimeSlots.
+                    // include them. An event with no time slots gets the default start time.
                     myAppointmentAndEvent?.EventAppointments.Add(new EventAppointmentDTO
                     {
                         EventId = item.EventId,
                         Title = item.Title,
-                        FirstEventDateTimeFrom = item.EventTimeSlots.FirstOrDefault().StartTime,
+                        FirstEventDateTimeFrom = item.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault(),
                         Status = item.Status
                     });
 
@@ -560,7 +559,7 @@ namespace VisitorUserApp.PageModel
                         Description = item.Description,
                         FloorNumber = item.Floor,
                         RoomNumber = item.Room,
-                        FirstEventDateTimeFrom = item.EventTimeSlots.FirstOrDefault().StartTime,
+                        FirstEventDateTimeFrom = item.EventTimeSlots.Select(t => t.StartTime).FirstOrDefault(),
                         EventDateTime = item.EventTimeSlots,
                         OrganiserName = item.EventOrganisers,
                         IsWifiProvided = item.IsWifiProvided,
