@@ -202,11 +202,10 @@ namespace VisitorUserApp.Services.Company
                     list = list ?? new List<RetailAppointmentDTO>();
                     foreach (var dto2 in list)
                     {
-                        // StartTime and EndTime are nullable here, so .Value throws when the
-                        // backend omits either one; the catch below then shows an alert and the
-                        // whole list is lost, not just that entry.
-                        dto2.StartTime = DateTime.SpecifyKind(dto2.StartTime.Value, DateTimeKind.Utc).ToLocalTime();
-                        dto2.EndTime = DateTime.SpecifyKind(dto2.EndTime.Value, DateTimeKind.Utc).ToLocalTime();
+                        // StartTime and EndTime are nullable here; a missing one falls back to
+                        // the default value so the rest of the list still loads.
+                        dto2.StartTime = DateTime.SpecifyKind(dto2.StartTime.GetValueOrDefault(), DateTimeKind.Utc).ToLocalTime();
+                        dto2.EndTime = DateTime.SpecifyKind(dto2.EndTime.GetValueOrDefault(), DateTimeKind.Utc).ToLocalTime();
                     }
                     return list;
                 }
