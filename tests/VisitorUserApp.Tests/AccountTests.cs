@@ -101,6 +101,16 @@ namespace VisitorUserApp.Tests
         public void SignInRejectsAWrongPasswordAndABadEmail()
         {
             var login = OpenLogin();
+            // The password shows as typed; its icon hides it and shows it again.
+            var page = (LoginPage)Shown;
+            var password = page.FindByName<MaterialTextField>("Password");
+            foreach (var expected in new[] { MaterialTextFieldInputType.Password, MaterialTextFieldInputType.Text })
+            {
+                var icon = new[] { "PasswordIcon", "HidePasswordIcon" }.Select(page.FindByName<Image>).Single(i => i.IsVisible);
+                icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(icon);
+                Assert.Equal(expected, password.InputType);
+            }
+
             login.LoginCommand.Execute(null);
             Until(() => Said(AppResources.RequiredAllInfo));
             Assert.True(((LoginPage)Shown)._emailWarn.IsVisible && ((LoginPage)Shown)._passwordWarn.IsVisible);
@@ -138,6 +148,10 @@ namespace VisitorUserApp.Tests
                 profile.OpenSelfieCameraCommand.Execute(null);
                 Until(() => profile.PressEnabled && profile.User.FacePhotoMedia != null);
             });
+            // A cancelled retake keeps it.
+            Answer(AppResources.Camera);
+            profile.OpenSelfieCameraCommand.Execute(null);
+            Until(() => profile.PressEnabled);
 
             profile.User.FirstName = "Carol";
             profile.IsRead = true;

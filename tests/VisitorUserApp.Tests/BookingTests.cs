@@ -124,6 +124,23 @@ namespace VisitorUserApp.Tests
         }
 
         [Fact]
+        public void ADayTheBranchIsClosedShowsNoSlotsInPlaceOfTheDayBefore()
+        {
+            SignIn("alice@example.com", "Alice#2026");
+            UseModules("APPOINT_WITHOUT_HOST");
+            // Demo Riverside is closed on Sundays.
+            OpenItem("Haircut", branchId: "2").BookingCommand.Execute(null);
+            var date = WaitFor<SelectAppointmentDatePageModel>();
+            Until(() => date.ActionText != null);
+            var open = DateTime.Today.AddDays(DateTime.Today.DayOfWeek == DayOfWeek.Saturday ? 2 : 1);
+            TapDay(open);
+            Until(() => date.Timeslots.Count > 0 && date.Timeslots.All(t => t.Timeslot.Date == open));
+            TapDay(open.AddDays(7 - (int)open.DayOfWeek));
+            Until(() => date.Timeslots.Count == 0);
+            Assert.Equal(AppResources.ShopClose, date.ActionText);
+        }
+
+        [Fact]
         public void PastAndTakenSlotsOfACrewCannotBePicked()
         {
             SignIn("alice@example.com", "Alice#2026");
@@ -397,7 +414,7 @@ namespace VisitorUserApp.Tests
         }
 
         /// <summary>Opens the Menu tab on the first branch and the product or service of that name.</summary>
-        static ProductDetailPageModel OpenItem(string name, bool canBook = true)
+        static ProductDetailPageModel OpenItem(string name, bool canBook = true, string branchId = "1")
         {
             var tabs = (TabbedPage)Application.Current.MainPage;
             tabs.CurrentPage = tabs.Children[2];
@@ -406,7 +423,7 @@ namespace VisitorUserApp.Tests
             if (branches != null)
             {
                 Until(() => branches.Shops.Count > 0);
-                ((BranchListPage)Shown)._branchCollection.SelectedItem = branches.Shops.First(s => s.BranchId == "1");
+                ((BranchListPage)Shown)._branchCollection.SelectedItem = branches.Shops.First(s => s.BranchId == branchId);
                 branches.GoBranchDetailsPageCommand.Execute(null);
             }
             var menu = WaitFor<BranchDetailsPageModel>();
