@@ -328,7 +328,7 @@ namespace VisitorUserApp.PageModel.Membership
             if (data.Action == NorveVo88PaymentCallbackAction.Requery)
             {
                 var result = data.Result;
-                if (result == "0" || result == "00") // SM0352 - result zero is also Success
+                if (result == "0" || result == "00") // result zero is also Success
                 {
                     using (UserDialogs.Instance.Loading(AppResources.Loading))
                     {
