@@ -4,7 +4,8 @@ using Xamarin.Forms.Internals;
 namespace VisitorUserApp.Page
 {
     // The constructor, the fields InitializeComponent fills and the template loaders it names; the
-    // templates themselves are written in parts 3, 5 and 6.
+    // templates themselves are written in HomePage.AppointmentTemplate.cs, HomePage.EventTemplate.cs and
+    // HomePage.NoticeAndGroupHeaderTemplates.cs.
     public partial class HomePage
     {
         private HomePage Home;
@@ -20,7 +21,7 @@ namespace VisitorUserApp.Page
 
         public HomePage()
         {
-            // The templates of parts 5 and 6 find the page by the name "Home".
+            // The event and notice templates find the page by the name "Home".
             var nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
             ((INameScope)nameScope).RegisterName("Home", this);

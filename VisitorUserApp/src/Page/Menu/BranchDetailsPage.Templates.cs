@@ -65,7 +65,7 @@ namespace VisitorUserApp.Page.Menu
             internal object[] parentValues;
             internal BranchDetailsPage root;
 
-            // Product and service rows: the row template of part 3.
+            // Product and service rows: the row template of BranchDetailsPage.BranchRowTemplate.cs.
             internal object LoadDataTemplate()
             {
                 return root.LoadDataTemplate().CreateContent();

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace VisitorUserApp.Page.RetailAdmin
 {
-    // The template loaders that InitializeComponent (part 2) names; each builds one view from the
+    // The template loaders that InitializeComponent (AppointmentManagerPage.Layout.cs) names; each builds one view from the
     // template written in another part.
     public partial class AppointmentManagerPage
     {

@@ -11,6 +11,8 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using static Xamarin.Essentials.Permissions;
 using Lottie.Forms;
+using Plugin.Badge.Abstractions;
+using FreshMvvm;
 
 namespace VisitorUserApp.Page
 {
