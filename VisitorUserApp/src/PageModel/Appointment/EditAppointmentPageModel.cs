@@ -357,29 +357,29 @@ namespace VisitorUserApp.PageModel.Appointment
                 PressEnabled = false;
                 try
                 {
-                // The loading dialog closes when HideLoading runs and again when the using block
-                // disposes it, so both paths close it.
-                using (UserDialogs.Instance.Loading(AppResources.Loading))
-                {
-                    var dto = new VisitCancelDTO
+                    // The loading dialog closes when HideLoading runs and again when the using block
+                    // disposes it, so both paths close it.
+                    using (UserDialogs.Instance.Loading(AppResources.Loading))
                     {
-                        VisitId = _vm.AppointmentId
-                    };
-                    var result = await _visitService.CancelBooking(dto);
-                    if (result)
-                    {
-                        // The success popup is shared with EditAsync, so cancelling and updating
-                        // show the same confirmation.
-                        await PopupNavigation.Instance.PushAsync(new UpdateApprovalPopUpPage(), true);
+                        var dto = new VisitCancelDTO
+                        {
+                            VisitId = _vm.AppointmentId
+                        };
+                        var result = await _visitService.CancelBooking(dto);
+                        if (result)
+                        {
+                            // The success popup is shared with EditAsync, so cancelling and updating
+                            // show the same confirmation.
+                            await PopupNavigation.Instance.PushAsync(new UpdateApprovalPopUpPage(), true);
+                        }
+                        else
+                        {
+                            // Failure is reported by an alert and the page stays open, so the user can
+                            // try again once PressEnabled is restored.
+                            await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
+                        }
+                        UserDialogs.Instance.HideLoading();
                     }
-                    else
-                    {
-                        // Failure is reported by an alert and the page stays open, so the user can
-                        // try again once PressEnabled is restored.
-                        await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
-                    }
-                    UserDialogs.Instance.HideLoading();
-                }
                 }
                 catch (Exception)
                 {
@@ -402,42 +402,42 @@ namespace VisitorUserApp.PageModel.Appointment
                 PressEnabled = false;
                 try
                 {
-                using (UserDialogs.Instance.Loading(AppResources.Loading))
-                {
-                    var dto = new EditVisitDTO();
-                    var visitModel = new VisitAppointmentDTO();
-                    visitModel.Remarks = Remark;
-                    // Company and host come from the model passed to Init, not from CompanyName
-                    // and HostName, so edits to those properties are never sent.
-                    visitModel.CompanyName = _vm.CompanyVisit;
-                    visitModel.Hostname = _vm.PersonToVisit;
-                    // The picked date's midnight plus the picked time is taken as local time and
-                    // converted to UTC. For example, 2024-05-03 with 09:30 in a UTC+8 zone is sent
-                    // as 01:30 UTC on the same day.
-                    visitModel.DateTimeFrom = FromDate.Date.Add(FromTime).ToUniversalTime();
-                    // The end is built the same way as the start. Nothing here checks that it
-                    // falls after the start, so any ordering rule is left to UpdateVisit.
-                    visitModel.DateTimeTo = ToDate.Date.Add(ToTime).ToUniversalTime();
-                    visitModel.VisitReason = VisitReason;
-                    visitModel.Id = _vm.AppointmentId;
-                    // The signed-in user's subject is fetched for every update rather than cached,
-                    // so each request carries the current token's user.
-                    dto.UserSub =await _securityTokenStore.GetUserSubAsync();
-                    dto.Visit = visitModel;
-                    // Every update is sent under the single company id held in Constants.
-                    dto.CompanyId = Constants.CompanyId.ToString();
-                    var result = await _visitService.UpdateVisit(dto);
-                    if (result)
+                    using (UserDialogs.Instance.Loading(AppResources.Loading))
                     {
-                        await PopupNavigation.Instance.PushAsync(new UpdateApprovalPopUpPage(), true);
+                        var dto = new EditVisitDTO();
+                        var visitModel = new VisitAppointmentDTO();
+                        visitModel.Remarks = Remark;
+                        // Company and host come from the model passed to Init, not from CompanyName
+                        // and HostName, so edits to those properties are never sent.
+                        visitModel.CompanyName = _vm.CompanyVisit;
+                        visitModel.Hostname = _vm.PersonToVisit;
+                        // The picked date's midnight plus the picked time is taken as local time and
+                        // converted to UTC. For example, 2024-05-03 with 09:30 in a UTC+8 zone is sent
+                        // as 01:30 UTC on the same day.
+                        visitModel.DateTimeFrom = FromDate.Date.Add(FromTime).ToUniversalTime();
+                        // The end is built the same way as the start. Nothing here checks that it
+                        // falls after the start, so any ordering rule is left to UpdateVisit.
+                        visitModel.DateTimeTo = ToDate.Date.Add(ToTime).ToUniversalTime();
+                        visitModel.VisitReason = VisitReason;
+                        visitModel.Id = _vm.AppointmentId;
+                        // The signed-in user's subject is fetched for every update rather than cached,
+                        // so each request carries the current token's user.
+                        dto.UserSub =await _securityTokenStore.GetUserSubAsync();
+                        dto.Visit = visitModel;
+                        // Every update is sent under the single company id held in Constants.
+                        dto.CompanyId = Constants.CompanyId.ToString();
+                        var result = await _visitService.UpdateVisit(dto);
+                        if (result)
+                        {
+                            await PopupNavigation.Instance.PushAsync(new UpdateApprovalPopUpPage(), true);
 
+                        }
+                        else
+                        {
+                             await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
+                        }
+                        UserDialogs.Instance.HideLoading();
                     }
-                    else
-                    {
-                         await CurrentPage.DisplayAlert(AppResources.Alert,"Fail to update visit", AppResources.OK);
-                    }
-                    UserDialogs.Instance.HideLoading();
-                }
                 }
                 catch (Exception)
                 {

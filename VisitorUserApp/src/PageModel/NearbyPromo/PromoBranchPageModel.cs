@@ -279,38 +279,38 @@ namespace VisitorUserApp.PageModel.NearbyPromo
                 IsNoticeRefreshing = true;
                 try
                 {
-                Notices.Clear();
-                List<NoticeViewModel> noticeViewModels = await _noticeService.GetNoticeByCompanyBranch(_branchId);
+                    Notices.Clear();
+                    List<NoticeViewModel> noticeViewModels = await _noticeService.GetNoticeByCompanyBranch(_branchId);
 
-                foreach (NoticeViewModel noticeViewModel in noticeViewModels)
-                {
-                    if (noticeViewModel.ImageMedia != null)
+                    foreach (NoticeViewModel noticeViewModel in noticeViewModels)
                     {
-                        foreach (Media media in noticeViewModel.ImageMedia)
+                        if (noticeViewModel.ImageMedia != null)
                         {
-                            // Media URLs are treated as relative and get the photo domain
-                            // prepended. ImageUrl below must be read after this loop to get the
-                            // full address.
-                            media.Url = Utils.GetPhotoDomain() + media.Url;
+                            foreach (Media media in noticeViewModel.ImageMedia)
+                            {
+                                // Media URLs are treated as relative and get the photo domain
+                                // prepended. ImageUrl below must be read after this loop to get the
+                                // full address.
+                                media.Url = Utils.GetPhotoDomain() + media.Url;
+                            }
                         }
+
+                        // The month abbreviation follows the current culture.
+                        noticeViewModel.DateMessage = noticeViewModel.CreatedTime.ToString("dd MMM yyyy") ?? "";
+                        noticeViewModel.ImageUrl = noticeViewModel.ImageMedia?.FirstOrDefault()?.Url;
+                        // Gives each notice the company id for the details page. A null CompanyId
+                        // becomes 0.
+                        noticeViewModel.CompanyProfileId = int.Parse(CompanyId ?? "0");
                     }
 
-                    // The month abbreviation follows the current culture.
-                    noticeViewModel.DateMessage = noticeViewModel.CreatedTime.ToString("dd MMM yyyy") ?? "";
-                    noticeViewModel.ImageUrl = noticeViewModel.ImageMedia?.FirstOrDefault()?.Url;
-                    // Gives each notice the company id for the details page. A null CompanyId
-                    // becomes 0.
-                    noticeViewModel.CompanyProfileId = int.Parse(CompanyId ?? "0");
-                }
+                    // Branch and company names come from the first notice. An empty result leaves both
+                    // null.
+                    BranchName = noticeViewModels.FirstOrDefault()?.BranchName;
+                    CompanyName = noticeViewModels.FirstOrDefault()?.CompanyNameDisplay;
 
-                // Branch and company names come from the first notice. An empty result leaves both
-                // null.
-                BranchName = noticeViewModels.FirstOrDefault()?.BranchName;
-                CompanyName = noticeViewModels.FirstOrDefault()?.CompanyNameDisplay;
+                    Notices = new System.Collections.ObjectModel.ObservableCollection<NoticeViewModel>(noticeViewModels);
 
-                Notices = new System.Collections.ObjectModel.ObservableCollection<NoticeViewModel>(noticeViewModels);
-
-                UserDialogs.Instance.HideLoading();
+                    UserDialogs.Instance.HideLoading();
                 }
                 catch (Exception)
                 {

@@ -305,36 +305,36 @@ namespace VisitorUserApp.PageModel.Notification
                 PressEnabled = false;
                 try
                 {
-                // Cleared before the fetch, so the old rows are dropped even if the new list comes
-                // back empty.
-                NotificationSource.Clear();
-                var result = await _userService.GetNotificationsByApplicationUser();
-                foreach (var item in result)
-                {
-                    NotificationViewModel notificationModel = new NotificationViewModel
+                    // Cleared before the fetch, so the old rows are dropped even if the new list comes
+                    // back empty.
+                    NotificationSource.Clear();
+                    var result = await _userService.GetNotificationsByApplicationUser();
+                    foreach (var item in result)
                     {
-                        Description = item.Message,
-                        Title = item.Title,
-                        NotificationDateTime = item.CreatedAt,
-                        Type = item.Type,
-                        EventId = item.EventId,
-                        VisitId = item.VisitId,
-                        AnnouncementId = item.AnnouncementId,
-                        AppointmentId = item.AppointmentId
-                    };
-                    NotificationSource.Add(notificationModel);
-                }
+                        NotificationViewModel notificationModel = new NotificationViewModel
+                        {
+                            Description = item.Message,
+                            Title = item.Title,
+                            NotificationDateTime = item.CreatedAt,
+                            Type = item.Type,
+                            EventId = item.EventId,
+                            VisitId = item.VisitId,
+                            AnnouncementId = item.AnnouncementId,
+                            AppointmentId = item.AppointmentId
+                        };
+                        NotificationSource.Add(notificationModel);
+                    }
 
-                // Image and relative time are set in a second pass once all rows are built.
-                foreach (var notice in NotificationSource)
-                {
-                    notice.ImageUrl = SetNotificationImage(notice.Type);
-                    notice.Duration = Utils.SetNotificationDurationText(notice.NotificationDateTime);
-                }
+                    // Image and relative time are set in a second pass once all rows are built.
+                    foreach (var notice in NotificationSource)
+                    {
+                        notice.ImageUrl = SetNotificationImage(notice.Type);
+                        notice.Duration = Utils.SetNotificationDurationText(notice.NotificationDateTime);
+                    }
 
-                // A new collection is assigned instead of editing the old one, so the list gets
-                // one change notice in newest-first order.
-                Notifications = new ObservableCollection<NotificationViewModel>(NotificationSource.OrderByDescending(x => x.NotificationDateTime).ToList());
+                    // A new collection is assigned instead of editing the old one, so the list gets
+                    // one change notice in newest-first order.
+                    Notifications = new ObservableCollection<NotificationViewModel>(NotificationSource.OrderByDescending(x => x.NotificationDateTime).ToList());
                 }
                 catch (Exception)
                 {
@@ -342,8 +342,8 @@ namespace VisitorUserApp.PageModel.Notification
                 }
                 finally
                 {
-                PressEnabled = true;
-                IsRefreshing = false;
+                    PressEnabled = true;
+                    IsRefreshing = false;
                 }
             }
         }
