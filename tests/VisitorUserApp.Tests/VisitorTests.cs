@@ -15,6 +15,7 @@ using VisitorUserApp.PageModel.Auth;
 using VisitorUserApp.PageModel.Booking;
 using VisitorUserApp.PageModel.Event;
 using VisitorUserApp.PageModel.Host;
+using VisitorUserApp.PageModel.Notice;
 using VisitorUserApp.ViewModel.Appointment;
 using Xamarin.Forms;
 using Xunit;
@@ -121,6 +122,31 @@ namespace VisitorUserApp.Tests
             Click(Popup<UnRegisterEventPopUpPage>(), "Yes");
             WaitFor<RetailHomePageModel>();
             Until(() => MyEvents().Count == 0);
+
+            // From the tasting notice on the Building Home, a double tap registers once, then cancels once.
+            var notice = OpenEventNotice();
+            Until(() => notice.IsUnregister);
+            notice.RegisterEventCommand.Execute(null);
+            notice.RegisterEventCommand.Execute(null);
+            WaitFor<HomePageModel>();
+            Until(() => notice.PressEnabled);
+            notice = OpenEventNotice();
+            Until(() => notice.IsRegister);
+            notice.UnRegisterEventCommand.Execute(null);
+            notice.UnRegisterEventCommand.Execute(null);
+            WaitFor<HomePageModel>();
+            Until(() => notice.PressEnabled);
+            Assert.Equal(new[] { ": Registered Successfully", ": Event booking is cancelled" },
+                FormsPlatform.Shown.Where(s => s.Contains("Regist") || s.Contains("ancel")));
+            Assert.Empty(MyEvents());
+
+            static NoticeDetailsPageModel OpenEventNotice()
+            {
+                var home = Show<HomePageModel>();
+                Until(() => home.Notices.Any(n => n.EventId == 1));
+                home.GoNoticeDetailsPageCommand.Execute(home.Notices.Single(n => n.EventId == 1));
+                return WaitFor<NoticeDetailsPageModel>();
+            }
         }
 
         [Fact]

@@ -211,7 +211,7 @@ namespace VisitorUserApp.PageModel.Notice
         {
             if (PressEnabled)
             {
-                PressEnabled = true;
+                PressEnabled = false;
 
                 var registerDTO = new RegisterEventDTO
                 {
@@ -232,7 +232,7 @@ namespace VisitorUserApp.PageModel.Notice
                 // outcome before leaving.
                 await CoreMethods.PopPageModel(false, true);
 
-                PressEnabled = false;
+                PressEnabled = true;
             }
         }
 
@@ -243,7 +243,7 @@ namespace VisitorUserApp.PageModel.Notice
         {
             if (PressEnabled)
             {
-                PressEnabled = true;
+                PressEnabled = false;
 
                 var registerDTO = new RegisterEventDTO
                 {
@@ -262,7 +262,7 @@ namespace VisitorUserApp.PageModel.Notice
 
                 // As with registration, the page closes after the result alert.
                 await CoreMethods.PopPageModel(false, true);
-                PressEnabled = false;
+                PressEnabled = true;
             }
         }
     }
